@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace docxresumecreator.Tests
+{
+    /// <summary>
+    /// Gives each test run its own data folder before the app's database is first opened.
+    /// </summary>
+    public static class TestSetup
+    {
+        public static string DataDir { get; private set; }
+
+        [ModuleInitializer]
+        public static void Init()
+        {
+            DataDir = Path.Combine(Path.GetTempPath(), "dxtest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(DataDir, "files"));
+            Environment.SetEnvironmentVariable("HOME", Path.Combine(DataDir, "files"));
+        }
+    }
+}
