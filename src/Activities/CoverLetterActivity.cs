@@ -272,7 +272,7 @@ namespace docxresumecreator.Activities
 			if (requestCode == Constant.COVER_LETTER_ACTIVITY_SAVE_REQUEST_CODE)
 			{
 				int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
-				// Ok saves the fields and then navigates; Canceled navigates without saving.
+				// Ok saves the fields and then navigates; FirstUser ("don't save") navigates without saving.
 				if (resultCode == Result.Ok)
 				{
 					// A profile with no stored cover letter yet gets a new model, so
@@ -305,7 +305,7 @@ namespace docxresumecreator.Activities
 						});
 					});
 				}
-				else if (resultCode == Result.Canceled)
+				else if (resultCode == Result.FirstUser)
 				{
 					OnOptionsItemSelectedEx(optionId);
 				}
@@ -354,7 +354,7 @@ namespace docxresumecreator.Activities
 							dialog.Dismiss();
 						});
 					});
-				} else if (resultCode == Result.Canceled)
+				} else if (resultCode == Result.FirstUser)
 				{
 					var intentTemplateCustom =
 						new Intent(this, typeof(TemplateCustomActivity));

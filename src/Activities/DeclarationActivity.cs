@@ -213,7 +213,7 @@ namespace docxresumecreator.Activities
 			{
 				int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
 				// Ok writes the text into the loaded profile and saves it, then navigates;
-				// Canceled navigates without saving.
+				// FirstUser ("don't save") navigates without saving.
 				if (resultCode == Result.Ok)
 				{
 					mProfile.Declaration = mDeclarationEd.Text;
@@ -234,7 +234,7 @@ namespace docxresumecreator.Activities
 						});
 					});
 				}
-				else if (resultCode == Result.Canceled)
+				else if (resultCode == Result.FirstUser)
 				{
 					OnOptionsItemSelectedEx(optionId);
 				}

@@ -45,13 +45,13 @@ namespace docxresumecreator.Activities
             var models = new List<LanguageModel>();
 
             models.Add(new LanguageModel(Resource.Drawable.english, Resource.String.english));
-            models.Add(new LanguageModel(Resource.Drawable.german, Resource.String.german));
-            models.Add(new LanguageModel(Resource.Drawable.chinese, Resource.String.chinese));
+            models.Add(new LanguageModel(Resource.Drawable.vietnamese, Resource.String.vietnamese));
             models.Add(new LanguageModel(Resource.Drawable.spanish, Resource.String.spanish));
             models.Add(new LanguageModel(Resource.Drawable.hindi, Resource.String.hindi));
+            models.Add(new LanguageModel(Resource.Drawable.japanese, Resource.String.japanese));
+            models.Add(new LanguageModel(Resource.Drawable.korean, Resource.String.korean));
             models.Add(new LanguageModel(Resource.Drawable.french, Resource.String.french));
-            models.Add(new LanguageModel(Resource.Drawable.arabic, Resource.String.arabic));
-            models.Add(new LanguageModel(Resource.Drawable.vietnamese, Resource.String.vietnamese));
+            models.Add(new LanguageModel(Resource.Drawable.russian, Resource.String.russian));
 
             var adapter = new LanguageSettingAdapter(this, models);
             ListAdapter = adapter;

@@ -74,13 +74,13 @@ namespace docxresumecreator.Activities
                         resumeName.Error = Resources.GetString(Resource.String.existent_name);
                         return;
                     }
-                    // With the box checked, the cover letter file name (résumé name + cover_letter
-                    // label + DOCX) must also be unused.
+                    // With the box checked, the cover letter file name (résumé name + HYPHEN +
+                    // cover_letter_txt label + DOCX, as TemplateActivity writes it) must also be unused.
                     if (checkBox.Checked)
                     {
-                        // For example "CV" checks both "CV.docx" and "CV" + label + ".docx",
+                        // For example "CV" checks both "CV.docx" and "CV" + hyphen + label + ".docx",
                         // ignoring case.
-                        if (String.Equals(Path.GetFileName(str).ToLower(), (resumeName.Text + Resources.GetString(Resource.String.cover_letter) + Constant.DOCX).ToLower()
+                        if (String.Equals(Path.GetFileName(str).ToLower(), (resumeName.Text + Constant.HYPHEN + Resources.GetString(Resource.String.cover_letter_txt) + Constant.DOCX).ToLower()
                                    , StringComparison.OrdinalIgnoreCase))
                         {
                             resumeName.Error = Resources.GetString(Resource.String.existent_name_cover);

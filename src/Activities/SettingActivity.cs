@@ -52,7 +52,7 @@ namespace docxresumecreator.Activities
 
         private void SetFlagKeepScreenToMemory(bool isChecked)
         {
-            FlagKeepScreen.setFlagKeepScreenToMemory(this, isChecked);
+            FlagKeepScreen.SetFlagKeepScreenToMemory(this, isChecked);
         }
 
         private void SetFlagKeepScreenToApp(bool isChecked)
@@ -112,7 +112,7 @@ namespace docxresumecreator.Activities
                     case Resource.Drawable.vietnamese:
                         App.mLocaleManager.SetNewLocale(this, Constant.VIETNAMESE);
                         break;
-                    case Resource.Drawable.spainish:
+                    case Resource.Drawable.spanish:
                         App.mLocaleManager.SetNewLocale(this, Constant.SPAINISH);
                         break;
                     case Resource.Drawable.hindi:

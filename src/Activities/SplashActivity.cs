@@ -90,42 +90,42 @@ namespace docxresumecreator.Activities
                 var flagResouceId = data.GetIntExtra(Constant.LANGUAGE_FLAG_RESOUCE_ID, -1);
                 switch (flagResouceId)
                 {
-                    case Resource.Mipmap.ic_flag_english:
+                    case Resource.Drawable.english:
                         App.mLocaleManager.SetNewLocale(this, Constant.ENGLISH);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_english_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_vietnam:
+                    case Resource.Drawable.vietnamese:
                         App.mLocaleManager.SetNewLocale(this, Constant.VIETNAMESE);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_vietnamese_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_spanish:
+                    case Resource.Drawable.spanish:
                         App.mLocaleManager.SetNewLocale(this, Constant.SPAINISH);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_spanish_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_hindi:
+                    case Resource.Drawable.hindi:
                         App.mLocaleManager.SetNewLocale(this, Constant.HINDI);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_hindi_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_japanese:
+                    case Resource.Drawable.japanese:
                         App.mLocaleManager.SetNewLocale(this, Constant.JAPANESE);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_japanese_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_korea:
+                    case Resource.Drawable.korean:
                         App.mLocaleManager.SetNewLocale(this, Constant.KOREAN);
                         textView.Text = this.Resources.GetString(Resource.String.profile_korean_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_france:
+                    case Resource.Drawable.french:
                         App.mLocaleManager.SetNewLocale(this, Constant.FRENCH);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_french_text);
                         break;
 
-                    case Resource.Mipmap.ic_flag_russia:
+                    case Resource.Drawable.russian:
                         App.mLocaleManager.SetNewLocale(this, Constant.RUSSIAN);
                         textView.Text = this.Resources.GetString(Resource.String.sample_profile_russian_text);
                         break;
@@ -146,35 +146,35 @@ namespace docxresumecreator.Activities
                     // -1 the name stays empty and Assets.Open throws.
                     switch (flagResouceId)
                     {
-                        case Resource.Mipmap.ic_flag_english:
+                        case Resource.Drawable.english:
                             fileName = "Profile sample en.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_vietnam:
+                        case Resource.Drawable.vietnamese:
                             fileName = "Profile sample vi.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_spanish:
+                        case Resource.Drawable.spanish:
                             fileName = "Profile sample es.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_hindi:
+                        case Resource.Drawable.hindi:
                             fileName = "Profile sample hi.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_japanese:
+                        case Resource.Drawable.japanese:
                             fileName = "Profile sample ja.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_korea:
+                        case Resource.Drawable.korean:
                             fileName = "Profile sample ko.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_france:
+                        case Resource.Drawable.french:
                             fileName = "Profile sample fr.json";
                             break;
 
-                        case Resource.Mipmap.ic_flag_russia:
+                        case Resource.Drawable.russian:
                             fileName = "Profile sample ru.json";
                             break;
                     }

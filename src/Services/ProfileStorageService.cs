@@ -1,12 +1,8 @@
-using Android.Content;
-using Android.Widget;
-using Android.OS;
 using System;
 using Newtonsoft.Json;
 using System.IO;
 using System.Threading.Tasks;
 using docxresumecreator.Persistent.Entities;
-using Android.Webkit;
 
 namespace docxresumecreator.Services
 {
