@@ -148,9 +148,8 @@ namespace docxresumecreator.Activities
                 }
                 else if (resultCode == Result.Canceled)
                 {
-                    // Assumes a Canceled result from the rating dialog carries an intent. A plain
-                    // back press yields null data here.
-                    var noThanks = intent.GetIntExtra(Constant.NO_THANKS, -1);
+                    // A plain back press yields null data here, which counts as "later".
+                    var noThanks = intent?.GetIntExtra(Constant.NO_THANKS, -1);
 
                     if (noThanks == Constant.NO_THANKS_CODE)
                     {
@@ -215,7 +214,7 @@ namespace docxresumecreator.Activities
 
                 // Every branch closes the drawer. Returning false leaves no drawer item shown as
                 // selected.
-                shareIntent.SetType("plain/text");
+                shareIntent.SetType("text/plain");
 
                 shareIntent.AddFlags(ActivityFlags.NoHistory | ActivityFlags.MultipleTask | ActivityFlags.NewDocument);
                 // Sharing text with custom share dialog.

@@ -539,8 +539,9 @@ namespace docxresumecreator.Services
             List<SdtRow> cRows = new List<SdtRow>();
 
             // The controls are sorted into three lists first. Removing them while walking
-            // Descendants would change the sequence being walked.
-            var contentControls = doc.Body.Descendants<SdtElement>();
+            // Descendants would change the sequence being walked. Reverse document order puts a
+            // nested control before the one holding it, so it is unwrapped before that is cloned.
+            var contentControls = doc.Body.Descendants<SdtElement>().Reverse();
 
             foreach (SdtElement sdt in contentControls)
             {
