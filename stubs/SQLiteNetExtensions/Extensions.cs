@@ -93,7 +93,7 @@ namespace SQLiteNetExtensions.Extensions
         {
             conn.Update(element);
             var pk = conn.GetMapping(element.GetType()).PK.GetValue(element);
-            foreach (var (property, child) in Relationships.LoadedChildren(element))
+            foreach (var (_, child) in Relationships.LoadedChildren(element))
             {
                 Relationships.ForeignKey(child.GetType(), element.GetType()).SetValue(child, pk);
                 conn.Update(child);

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using docxresumecreator.Persistent;
+using docxresumecreator.Persistent.Entities;
+using docxresumecreator.Services;
+using docxresumecreator.ViewModels;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace docxresumecreator.Tests
+{
+    /// <summary>
+    /// The sample profiles through ProfileStorageService, the view models and the relationship cascades.
+    /// </summary>
+    public class DataLayerTests
+    {
+        private static ProfileModel InsertSample(string code)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, "Assets", $"Profile sample {code}.json");
+            using (var reader = new StreamReader(path))
+            {
+                var profile = new ProfileStorageService().LoadFile(reader);
+                new DatabaseRepositoryViewModel().InsertWithChildren(profile, true);
+                return profile;
+            }
+        }
+
+        /// <summary>
+        /// Ids of every row of the profile: the profile, its children and the sections' entries.
+        /// </summary>
+        private static List<int?> RowIds(ProfileModel p)
+        {
+            var ids = new List<int?> { p.Id, p.ContactInfo.Id, p.CoverLetter.Id };
+            ids.AddRange(p.WorkExperiences.Select(x => x.Id).Concat(p.ProjectList.Select(x => x.Id))
+                .Concat(p.EducationList.Select(x => x.Id)).Concat(p.ReferenceList.Select(x => x.Id))
+                .Concat(p.SectionList.Select(x => x.Id)).Concat(p.SectionList.SelectMany(s => s.EntryList).Select(x => x.Id)));
+            return ids;
+        }
+
+        [Theory]
+        [InlineData("en"), InlineData("vi"), InlineData("es"), InlineData("hi")]
+        [InlineData("ja"), InlineData("ko"), InlineData("fr"), InlineData("ru")]
+        public void SampleComesBackWithEveryChild(string code)
+        {
+            var sample = InsertSample(code);
+            var stored = new DatabaseRepositoryViewModel().GetWithChildren<ProfileModel>(sample.Id, true);
+
+            Assert.Equal(JsonConvert.SerializeObject(sample), JsonConvert.SerializeObject(stored));
+            Assert.Equal(new[] { "Skills", "Languages", "Interests", "Achievements" }, stored.SectionList.Take(4).Select(s => s.Name));
+            Assert.All(stored.SectionList, s => Assert.NotEmpty(s.EntryList));
+            Assert.All(RowIds(stored), id => Assert.True(id > 0));
+        }
+
+        [Fact]
+        public void CloneGetsNewRowsForEveryChild()
+        {
+            var viewModel = new ProfileViewModel();
+            var original = InsertSample("en");
+            var originalIds = RowIds(viewModel.GetWithChildren(original.Id.Value, true));
+
+            // As ProfileActivity clones: load with children, rename, insert the same object.
+            var clone = viewModel.GetWithChildren(original.Id.Value, true);
+            clone.ProfileName = "Clone";
+            viewModel.InsertWithChildren(clone, true);
+
+            var cloneIds = RowIds(viewModel.GetWithChildren(clone.Id.Value, true));
+            Assert.Equal(originalIds.Count, cloneIds.Count);
+            Assert.Empty(cloneIds.Intersect(originalIds));
+            Assert.Equal(originalIds, RowIds(viewModel.GetWithChildren(original.Id.Value, true)));
+        }
+
+        [Fact]
+        public void DeleteByIdRecursiveLeavesNoChildRows()
+        {
+            var viewModel = new ProfileViewModel();
+            var profile = InsertSample("fr");
+            var id = profile.Id.Value;
+            var sectionIds = profile.SectionList.Select(s => s.Id).ToList();
+
+            viewModel.DeleteById(id, true);
+
+            Assert.DoesNotContain(viewModel.QueryAllProfiles(), p => p.Id == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<ContactInformationModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<CoverLetterModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<WorkExperienceModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<ProjectModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<EducationModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<ReferenceModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<SectionModel>(), x => x.ProfileId == id);
+            Assert.DoesNotContain(DatabaseRepository.GetItems<EntryModel>(), x => sectionIds.Contains(x.SectionId));
+        }
+
+        [Fact]
+        public void SaveFileThenLoadFileGivesTheSameProfile()
+        {
+            var service = new ProfileStorageService();
+            var profile = new ProfileViewModel().GetWithChildren(InsertSample("ja").Id.Value, true);
+
+            var stream = new MemoryStream();
+            service.SaveFile(new StreamWriter(stream), profile);
+            var loaded = service.LoadFile(new StreamReader(new MemoryStream(stream.ToArray())));
+
+            Assert.Equal(JsonConvert.SerializeObject(profile), JsonConvert.SerializeObject(loaded));
+        }
+    }
+}
