@@ -9,7 +9,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using System;
 using Google.Android.Material.BottomSheet;
-using docxresumecreator.BottomSheetDialogs;
 using Android.Text.Style;
 using Android.Text;
 using Android.Gms.Ads;

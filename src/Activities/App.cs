@@ -1,3 +1,4 @@
+using System;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -9,9 +10,15 @@ namespace docxresumecreator.Activities
     /// Application class that creates the shared LocaleManager and applies the chosen locale to the
     /// application context.
     /// </summary>
+    [Application]
     public class App : Application
     {
         public static LocaleManager mLocaleManager;
+
+        public App(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
         protected override void AttachBaseContext(Context context)
         {
             // Created here so activities can use App.mLocaleManager from their own

@@ -19,7 +19,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 
 using docxresumecreator.Adapters;
-using docxresumecreator.Auxilliary;
 using docxresumecreator.Constants;
 using docxresumecreator.Persistent.Entities;
 using docxresumecreator.Utilities;

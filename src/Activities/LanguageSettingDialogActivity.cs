@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Widget;
 
 using docxresumecreator.Adapters;
-using docxresumecreator.Auxilliary;
 using docxresumecreator.Constants;
 using docxresumecreator.Models;
 

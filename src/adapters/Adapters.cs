@@ -13,7 +13,6 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using docxresumecreator.Activities;
-using docxresumecreator.BottomSheetDialogs;
 using docxresumecreator.Constants;
 using docxresumecreator.Models;
 using docxresumecreator.Persistent.Entities;

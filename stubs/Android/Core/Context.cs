@@ -155,7 +155,7 @@ namespace Android.Content
 
         public override Context CreateConfigurationContext(Configuration overrideConfiguration)
         {
-            return new ContextImpl(new Resources(mResources.Assets, mResources.DisplayMetrics, overrideConfiguration));
+            return new ContextImpl(new Resources(mResources.Assets, overrideConfiguration));
         }
 
         public override Permission CheckSelfPermission(string permission)

@@ -15,33 +15,13 @@ namespace Android.Graphics
             B = (byte)argb;
         }
 
-        public Color(byte r, byte g, byte b, byte a)
-        {
-            A = a;
-            R = r;
-            G = g;
-            B = b;
-        }
-
         public byte A { get; }
         public byte R { get; }
         public byte G { get; }
         public byte B { get; }
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
-        public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color Transparent => new Color(0);
-
-        public int ToArgb()
-        {
-            return (A << 24) | (R << 16) | (G << 8) | B;
-        }
-
-        public override string ToString()
-        {
-            return "#" + ToArgb().ToString("X8");
-        }
 
         internal SKColor ToSKColor()
         {
@@ -54,7 +34,6 @@ namespace Android.Graphics
         public sealed class CompressFormat
         {
             public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
-            public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
 
             private CompressFormat(SKEncodedImageFormat format)
             {
@@ -95,7 +74,7 @@ namespace Android.Graphics
         }
 
         /// <summary>
-        /// Writes the whole image file (PNG or JPEG) into the stream.
+        /// Writes the whole image file into the stream.
         /// </summary>
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
@@ -151,16 +130,6 @@ namespace Android.Graphics
             return bitmap == null ? null : new Bitmap(bitmap);
         }
 
-        public static Bitmap DecodeStream(Stream stream)
-        {
-            using (var memory = new MemoryStream())
-            {
-                stream.CopyTo(memory);
-                var data = memory.ToArray();
-                return DecodeByteArray(data, 0, data.Length);
-            }
-        }
-
         public static Bitmap DecodeFile(string pathName, Options opts)
         {
             if (!File.Exists(pathName))
@@ -198,12 +167,6 @@ namespace Android.Graphics
         public Canvas(Bitmap bitmap)
         {
             mCanvas = new SKCanvas(bitmap.SKBitmap);
-        }
-
-        public void DrawColor(Color color)
-        {
-            mCanvas.Clear(color.ToSKColor());
-            mCanvas.Flush();
         }
 
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)

@@ -63,13 +63,6 @@ namespace Java.IO
 
     public class IOException : Java.Lang.Exception
     {
-        public IOException()
-        {
-        }
-
-        public IOException(string message) : base(message)
-        {
-        }
     }
 
     public class FileInputStream : Java.Lang.Object

@@ -16,7 +16,8 @@ namespace Java.Util
         public string Language { get; }
 
         /// <summary>
-        /// Starts as the system's language (English when the system names none); the app may set it.
+        /// Starts as the system's language (English when the system names none); the app may set it, and null
+        /// (for a new device start) goes back to the system's.
         /// </summary>
         public static Locale Default
         {
@@ -43,9 +44,7 @@ namespace Java.Util
 
     public enum CalendarField
     {
-        Year = 1,
-        Month = 2,
-        DayOfMonth = 5
+        Year = 1
     }
 
     public class Calendar : Java.Lang.Object
@@ -54,22 +53,9 @@ namespace Java.Util
 
         public static Calendar Instance => new Calendar();
 
-        /// <summary>
-        /// Month is counted from 0, as in Java.
-        /// </summary>
         public int Get(CalendarField field)
         {
-            switch (field)
-            {
-                case CalendarField.Year:
-                    return mTime.Year;
-                case CalendarField.Month:
-                    return mTime.Month - 1;
-                case CalendarField.DayOfMonth:
-                    return mTime.Day;
-                default:
-                    throw new ArgumentOutOfRangeException(nameof(field));
-            }
+            return field == CalendarField.Year ? mTime.Year : throw new ArgumentOutOfRangeException(nameof(field));
         }
     }
 

@@ -62,7 +62,7 @@ namespace Felipecsl.GifImageViewLibrary
         protected override void DescribeState(StringBuilder sb)
         {
             base.DescribeState(sb);
-            sb.Append(" gif ").Append(Bytes?.Length ?? 0).Append(" bytes").Append(IsAnimating ? " animating" : " stopped");
+            sb.Append(" gif=").Append(Bytes?.Length ?? 0).Append(" bytes").Append(IsAnimating ? " animating" : " stopped");
         }
     }
 }
@@ -126,7 +126,7 @@ namespace Xamarin.Controls
         protected override void DescribeState(StringBuilder sb)
         {
             base.DescribeState(sb);
-            sb.Append(IsBlank ? " blank" : " " + mStrokes.Count + " strokes");
+            sb.Append(IsBlank ? " blank" : " strokes=" + mStrokes.Count);
         }
     }
 }
@@ -160,7 +160,7 @@ namespace PdfViewer
             base.DescribeState(sb);
             if (AssetName != null)
             {
-                sb.Append(" pdf \"").Append(AssetName).Append("\" ").Append(Length).Append(" bytes");
+                sb.Append(" pdf=\"").Append(AssetName).Append("\" ").Append(Length).Append(" bytes");
             }
         }
 

@@ -23,8 +23,6 @@ namespace Android.Views
             mContext = context;
         }
 
-        public Context Context => mContext;
-
         public static LayoutInflater From(Context context)
         {
             return new LayoutInflater(context);
@@ -47,14 +45,24 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The XML of a resource id, e.g. Resources/menu/main.xml for a Resource.Menu id.
+        /// The XML of a resource id, e.g. Resources/menu/main.xml for a Resource.Menu id; an alias in values/
+        /// (&lt;item type="layout" name="Main"&gt;@layout/main&lt;/item&gt;) leads to the file it names.
         /// </summary>
         internal static XElement Load(Context context, int resource)
         {
             var res = context.Resources;
-            var path = Path.Combine(AppContext.BaseDirectory, "Resources", res.GetResourceTypeName(resource),
-                res.GetResourceEntryName(resource) + ".xml");
-            return XDocument.Load(path).Root;
+            var type = res.GetResourceTypeName(resource);
+            var name = res.GetResourceEntryName(resource);
+            var folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+            var path = Path.Combine(folder, type, name + ".xml");
+            if (File.Exists(path))
+            {
+                return XDocument.Load(path).Root;
+            }
+            var alias = Directory.GetFiles(Path.Combine(folder, "values"), "*.xml")
+                .SelectMany(f => XDocument.Load(f).Root.Elements("item"))
+                .First(e => (string)e.Attribute("type") == type && (string)e.Attribute("name") == name);
+            return Load(context, Resolve(context, alias.Value.Trim()));
         }
 
         /// <summary>
@@ -120,14 +128,6 @@ namespace Android.Views
             if (Attr("text") != null && view is TextView textView)
             {
                 textView.Text = Text(mContext, Attr("text"));
-            }
-            if (Attr("hint") != null && view is TextView hinted)
-            {
-                hinted.Hint = Text(mContext, Attr("hint"));
-            }
-            if (Attr("src") != null && view is ImageView imageView)
-            {
-                imageView.SetImageResource(Resolve(mContext, Attr("src")));
             }
             if (Attr("checked") != null && view is CompoundButton button)
             {

@@ -17,8 +17,6 @@ namespace Android.Views
     {
         IMenuItem FindItem(int id);
 
-        IMenuItem GetItem(int index);
-
         int Size();
     }
 
@@ -61,11 +59,6 @@ namespace Android.Views
         public MenuItemImpl FindItem(string idName)
         {
             return mItems.FirstOrDefault(i => i.IdName == idName);
-        }
-
-        public IMenuItem GetItem(int index)
-        {
-            return mItems[index];
         }
 
         public int Size()

@@ -14,10 +14,7 @@ namespace Android.Views
     {
         public Window(Context context)
         {
-            Context = context;
         }
-
-        public Context Context { get; }
 
         public WindowManagerFlags Flags { get; private set; }
 
