@@ -28,15 +28,14 @@ namespace docxresumecreator.Tests
         }
 
         /// <summary>
-        /// Ids of every row of the profile: the profile, its children and the sections' entries.
+        /// Every row of the profile as "table:id": the profile, its children and the sections' entries.
         /// </summary>
-        private static List<int?> RowIds(ProfileModel p)
+        private static List<string> RowIds(ProfileModel p)
         {
-            var ids = new List<int?> { p.Id, p.ContactInfo.Id, p.CoverLetter.Id };
-            ids.AddRange(p.WorkExperiences.Select(x => x.Id).Concat(p.ProjectList.Select(x => x.Id))
-                .Concat(p.EducationList.Select(x => x.Id)).Concat(p.ReferenceList.Select(x => x.Id))
-                .Concat(p.SectionList.Select(x => x.Id)).Concat(p.SectionList.SelectMany(s => s.EntryList).Select(x => x.Id)));
-            return ids;
+            var rows = new List<IEntity> { p, p.ContactInfo, p.CoverLetter };
+            rows.AddRange(p.WorkExperiences.Concat<IEntity>(p.ProjectList).Concat(p.EducationList).Concat(p.ReferenceList)
+                .Concat(p.SectionList).Concat(p.SectionList.SelectMany(s => s.EntryList)));
+            return rows.Select(r => $"{r.GetType().Name}:{r.Id}").ToList();
         }
 
         [Theory]
@@ -50,7 +49,7 @@ namespace docxresumecreator.Tests
             Assert.Equal(JsonConvert.SerializeObject(sample), JsonConvert.SerializeObject(stored));
             Assert.Equal(new[] { "Skills", "Languages", "Interests", "Achievements" }, stored.SectionList.Take(4).Select(s => s.Name));
             Assert.All(stored.SectionList, s => Assert.NotEmpty(s.EntryList));
-            Assert.All(RowIds(stored), id => Assert.True(id > 0));
+            Assert.All(RowIds(stored), row => Assert.DoesNotMatch(":0?$", row));
         }
 
         [Fact]

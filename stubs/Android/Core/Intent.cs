@@ -84,7 +84,7 @@ namespace Android.Content
         public ComponentName Component { get; private set; }
 
         /// <summary>The app's activity class an explicit intent names.</summary>
-        public Type ComponentType { get; private set; }
+        internal Type ComponentType { get; private set; }
 
         public Bundle Extras => mExtras.Map.Count == 0 ? null : mExtras;
 
@@ -223,9 +223,9 @@ namespace Android.Content
             Answer = answer;
         }
 
-        public string Description { get; }
+        internal string Description { get; }
 
-        public Func<string, Intent> Answer { get; }
+        internal Func<string, Intent> Answer { get; }
 
         public class SendIntentException : Java.Lang.Exception
         {
