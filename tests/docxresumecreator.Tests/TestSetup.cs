@@ -20,6 +20,7 @@ namespace docxresumecreator.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "dxtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(DataDir, "files"));
             Environment.SetEnvironmentVariable("HOME", Path.Combine(DataDir, "files"));
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.Combine(DataDir, "files"));
         }
     }
 }

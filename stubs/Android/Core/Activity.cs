@@ -88,21 +88,17 @@ namespace Android.App
 
         public Intent Intent { get; set; }
 
-        public Application Application => (Application)Host.Application;
-
         public string Title { get; set; }
 
-        public bool IsFinishing { get; private set; }
-
-        internal bool FinishOnTouchOutside { get; private set; } = true;
+        private bool IsFinishing { get; set; }
 
         internal View ContentView => mContentView;
 
         public MenuInflater MenuInflater => new MenuInflater(this);
 
-        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-
         public Window Window => mWindow ?? (mWindow = new Window(this));
+
+        internal WindowManagerFlags WindowFlags => mWindow?.Flags ?? 0;
 
         public void SetTitle(int titleId)
         {
@@ -111,7 +107,7 @@ namespace Android.App
 
         public void SetFinishOnTouchOutside(bool finish)
         {
-            FinishOnTouchOutside = finish;
+            // The device has no taps outside a window, so nothing can finish the activity that way.
         }
 
         public virtual void SetContentView(int layoutResID)
@@ -184,11 +180,6 @@ namespace Android.App
             Host.RequestPermissions(this, permissions, requestCode);
         }
 
-        public void InvalidateOptionsMenu()
-        {
-            Host.Post(() => Host.CreateMenu(this));
-        }
-
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults)
         {
         }
@@ -211,10 +202,6 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnRestart()
-        {
-        }
-
         protected virtual void OnResume()
         {
         }
@@ -228,10 +215,6 @@ namespace Android.App
         }
 
         protected virtual void OnDestroy()
-        {
-        }
-
-        protected virtual void OnNewIntent(Intent intent)
         {
         }
 
@@ -259,16 +242,6 @@ namespace Android.App
                 case LifeState.Stopped: OnStop(); break;
                 case LifeState.Destroyed: OnDestroy(); break;
             }
-        }
-
-        internal void PerformRestart()
-        {
-            OnRestart();
-        }
-
-        internal void PerformNewIntent(Intent intent)
-        {
-            OnNewIntent(intent);
         }
     }
 

@@ -89,11 +89,6 @@ namespace AndroidX.Fragment.App
     {
         public Activity Activity { get; internal set; }
 
-        public Context Context => Activity;
-
-        public virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
     }
 
     /// <summary>
@@ -111,14 +106,8 @@ namespace AndroidX.Fragment.App
         public void Show(FragmentManager manager, string tag)
         {
             Activity = manager.Activity;
-            OnCreate(null);
             Dialog = OnCreateDialog(null);
             Dialog.Show();
-        }
-
-        public void Dismiss()
-        {
-            Dialog?.Dismiss();
         }
     }
 }

@@ -24,17 +24,11 @@ namespace Android.Content
 
         public abstract PackageManager PackageManager { get; }
 
-        public abstract Context ApplicationContext { get; }
-
-        public abstract Java.IO.File FilesDir { get; }
-
         public abstract Java.IO.File GetExternalFilesDir(string type);
 
         public abstract ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode);
 
         public abstract void StartActivity(Intent intent);
-
-        public abstract Context CreateConfigurationContext(Configuration overrideConfiguration);
 
         public abstract Permission CheckSelfPermission(string permission);
 
@@ -43,11 +37,6 @@ namespace Android.Content
         public string GetString(int resId)
         {
             return Resources.GetString(resId);
-        }
-
-        public string GetString(int resId, params object[] formatArgs)
-        {
-            return Resources.GetString(resId, formatArgs);
         }
 
         public string GetText(int resId)
@@ -96,17 +85,11 @@ namespace Android.Content
 
         public override PackageManager PackageManager => mBase.PackageManager;
 
-        public override Context ApplicationContext => mBase.ApplicationContext;
-
-        public override Java.IO.File FilesDir => mBase.FilesDir;
-
         public override Java.IO.File GetExternalFilesDir(string type) => mBase.GetExternalFilesDir(type);
 
         public override ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => mBase.GetSharedPreferences(name, mode);
 
         public override void StartActivity(Intent intent) => mBase.StartActivity(intent);
-
-        public override Context CreateConfigurationContext(Configuration overrideConfiguration) => mBase.CreateConfigurationContext(overrideConfiguration);
 
         public override Permission CheckSelfPermission(string permission) => mBase.CheckSelfPermission(permission);
 
@@ -133,10 +116,6 @@ namespace Android.Content
 
         public override PackageManager PackageManager { get; } = new PackageManager();
 
-        public override Context ApplicationContext => Android.App.Application.Context;
-
-        public override Java.IO.File FilesDir => Dir(Path.Combine(Host.DataDir, "files"));
-
         public override Java.IO.File GetExternalFilesDir(string type)
         {
             var dir = Path.Combine(Host.ExternalDir, "Android", "data", PackageName, "files");
@@ -151,11 +130,6 @@ namespace Android.Content
         public override void StartActivity(Intent intent)
         {
             Host.StartActivity(null, intent, -1);
-        }
-
-        public override Context CreateConfigurationContext(Configuration overrideConfiguration)
-        {
-            return new ContextImpl(new Resources(mResources.Assets, overrideConfiguration));
         }
 
         public override Permission CheckSelfPermission(string permission)

@@ -27,10 +27,6 @@ namespace Android.App
         /// <summary>The view set as the dialog's content, if any.</summary>
         internal View ContentView { get; set; }
 
-        public event EventHandler CancelEvent;
-
-        public event EventHandler DismissEvent;
-
         public void SetCancelable(bool flag)
         {
             Cancelable = flag;
@@ -39,11 +35,6 @@ namespace Android.App
         public void SetTitle(string title)
         {
             TitleText = title;
-        }
-
-        public void SetContentView(View view)
-        {
-            ContentView = view;
         }
 
         public virtual void Show()
@@ -61,13 +52,11 @@ namespace Android.App
             {
                 IsShowing = false;
                 Host.DismissDialog(this);
-                DismissEvent?.Invoke(this, EventArgs.Empty);
             }
         }
 
         public void Cancel()
         {
-            CancelEvent?.Invoke(this, EventArgs.Empty);
             Dismiss();
         }
 
@@ -95,23 +84,15 @@ namespace Android.App
 
     public class DatePickerDialog : AndroidX.AppCompat.App.AlertDialog
     {
-        private readonly IOnDateSetListener mListener;
+        private readonly EventHandler<DateSetEventArgs> mCallBack;
 
-        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth) : base(context)
+        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int month, int dayOfMonth) : base(context)
         {
-            mListener = listener;
+            mCallBack = callBack;
             UpdateDate(year, month, dayOfMonth);
             SetButton(-1, "OK", null);
             SetButton(-2, "Cancel", null);
         }
-
-        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int month, int dayOfMonth)
-            : this(context, (IOnDateSetListener)null, year, month, dayOfMonth)
-        {
-            DateSet += callBack;
-        }
-
-        public event EventHandler<DateSetEventArgs> DateSet;
 
         /// <summary>The date shown; month counts from 0, as on Android.</summary>
         public DateTime Date { get; private set; }
@@ -125,8 +106,7 @@ namespace Android.App
         {
             if (which == -1)
             {
-                mListener?.OnDateSet(null, Date.Year, Date.Month - 1, Date.Day);
-                DateSet?.Invoke(this, new DateSetEventArgs(Date));
+                mCallBack?.Invoke(this, new DateSetEventArgs(Date));
             }
             return base.Press(which);
         }
@@ -137,11 +117,6 @@ namespace Android.App
             base.Describe(sb);
         }
 
-        public interface IOnDateSetListener
-        {
-            void OnDateSet(Android.Widget.DatePicker view, int year, int month, int dayOfMonth);
-        }
-
         public class DateSetEventArgs : EventArgs
         {
             public DateSetEventArgs(DateTime date)
@@ -150,12 +125,6 @@ namespace Android.App
             }
 
             public DateTime Date { get; }
-
-            public int Year => Date.Year;
-
-            public int Month => Date.Month - 1;
-
-            public int DayOfMonth => Date.Day;
         }
     }
 }
@@ -173,17 +142,7 @@ namespace AndroidX.AppCompat.App
         {
         }
 
-        public void SetMessage(string message)
-        {
-            mMessage = message;
-        }
-
-        public void SetView(View view)
-        {
-            ContentView = view;
-        }
-
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
+        internal void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
         {
             mButtons[whichButton] = Tuple.Create(text, handler);
         }
@@ -240,21 +199,11 @@ namespace AndroidX.AppCompat.App
                 mContext = context;
             }
 
-            public Context Context => mContext;
-
             public Builder SetTitle(string title) => Add(d => d.SetTitle(title));
-
-            public Builder SetTitle(int titleId) => SetTitle(mContext.GetString(titleId));
 
             public Builder SetMessage(string message) => Add(d => d.mMessage = message);
 
-            public Builder SetMessage(int messageId) => SetMessage(mContext.GetString(messageId));
-
             public Builder SetCancelable(bool cancelable) => Add(d => d.SetCancelable(cancelable));
-
-            public Builder SetView(View view) => Add(d => d.ContentView = view);
-
-            public Builder SetView(int layoutResId) => Add(d => d.ContentView = LayoutInflater.From(mContext).Inflate(layoutResId, null));
 
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => Add(d =>
             {
@@ -263,10 +212,6 @@ namespace AndroidX.AppCompat.App
             });
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Add(d => d.SetButton(-1, text, handler));
-
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Add(d => d.SetButton(-2, text, handler));
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Add(d => d.SetButton(-3, text, handler));
 
             public AlertDialog Create()
             {

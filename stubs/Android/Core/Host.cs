@@ -91,8 +91,6 @@ namespace Android.StandIn
 
         internal static Context Application => sApplication ?? (sApplication = CreateApplication(typeof(Application)));
 
-        public static IReadOnlyList<Activity> Activities => Stack;
-
         public static Activity Top => Stack.LastOrDefault();
 
         /// <summary>The dialog in front, if one of the top activity's dialogs is open.</summary>
@@ -320,7 +318,6 @@ namespace Android.StandIn
             {
                 Stack.Remove(existing);
                 Stack.Add(existing);
-                existing.PerformNewIntent(intent);
                 Show();
                 return;
             }
@@ -422,7 +419,6 @@ namespace Android.StandIn
             {
                 if (visible[i].State == LifeState.Stopped)
                 {
-                    visible[i].PerformRestart();
                     visible[i].Perform(LifeState.Started);
                 }
             }
@@ -663,6 +659,10 @@ namespace Android.StandIn
                 if (top.Title != null)
                 {
                     sb.AppendLine("title: " + top.Title);
+                }
+                if (top.WindowFlags != 0)
+                {
+                    sb.AppendLine("window: " + top.WindowFlags);
                 }
                 top.ContentView?.Describe(sb, 1);
                 if (top.Menu is Android.Views.MenuBuilder menu && menu.Size() > 0)

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Android.StandIn;
 
 namespace Android.Content.Res
@@ -51,12 +50,6 @@ namespace Android.Content.Res
         {
             return File.OpenRead(Path.Combine(Folder, fileName));
         }
-
-        public string[] List(string path)
-        {
-            var dir = Path.Combine(Folder, path);
-            return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).OrderBy(n => n).ToArray() : new string[0];
-        }
     }
 
     public class Resources
@@ -78,15 +71,6 @@ namespace Android.Content.Res
         public string GetString(int id)
         {
             return ResourceTable.Value(Language, "string", Name("string", id)) ?? throw NotFound(id);
-        }
-
-        public string GetString(int id, params object[] formatArgs)
-        {
-            int next = 0;
-            var format = Regex.Replace(GetString(id), @"%(?:(\d+)\$)?[sd]|%%|%n", m =>
-                m.Value == "%%" ? "%" : m.Value == "%n" ? "\n"
-                : "{" + (m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++) + "}");
-            return string.Format(format.Replace("{{", "{").Replace("}}", "}"), formatArgs);
         }
 
         public string GetText(int id)

@@ -32,11 +32,6 @@ namespace Android.OS
     {
         internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
 
-        public ICollection<string> KeySet()
-        {
-            return Map.Keys;
-        }
-
         public object Get(string key)
         {
             return Map.TryGetValue(key, out var value) ? value : null;
@@ -46,7 +41,6 @@ namespace Android.OS
     public static class Environment
     {
         public static readonly string DirectoryPictures = "Pictures";
-        public static readonly string DirectoryDocuments = "Documents";
 
         /// <summary>The device's shared storage: the folder external under the data folder.</summary>
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Host.ExternalDir);
@@ -87,27 +81,11 @@ namespace Android.Net
             }
         }
 
-        public string SchemeSpecificPart => Scheme == null ? mText : mText.Substring(Scheme.Length + 1);
-
-        public string Authority
-        {
-            get
-            {
-                var part = SchemeSpecificPart;
-                if (!part.StartsWith("//"))
-                {
-                    return null;
-                }
-                int end = part.IndexOf('/', 2);
-                return end < 0 ? part.Substring(2) : part.Substring(2, end - 2);
-            }
-        }
-
         public string Path
         {
             get
             {
-                var part = SchemeSpecificPart;
+                var part = Scheme == null ? mText : mText.Substring(Scheme.Length + 1);
                 if (part.StartsWith("//"))
                 {
                     int start = part.IndexOf('/', 2);
@@ -119,15 +97,6 @@ namespace Android.Net
                 }
                 int query = part.IndexOfAny(new[] { '?', '#' });
                 return System.Uri.UnescapeDataString(query < 0 ? part : part.Substring(0, query));
-            }
-        }
-
-        public string LastPathSegment
-        {
-            get
-            {
-                var path = Path?.TrimEnd('/');
-                return string.IsNullOrEmpty(path) ? null : path.Substring(path.LastIndexOf('/') + 1);
             }
         }
 

@@ -10,13 +10,9 @@ namespace Android.Content
 {
     public interface ISharedPreferences
     {
-        bool Contains(string key);
-
         bool GetBoolean(string key, bool defValue);
 
         int GetInt(string key, int defValue);
-
-        long GetLong(string key, long defValue);
 
         string GetString(string key, string defValue);
 
@@ -29,8 +25,6 @@ namespace Android.Content
 
         ISharedPreferencesEditor PutInt(string key, int value);
 
-        ISharedPreferencesEditor PutLong(string key, long value);
-
         ISharedPreferencesEditor PutString(string key, string value);
 
         ISharedPreferencesEditor Remove(string key);
@@ -38,8 +32,6 @@ namespace Android.Content
         ISharedPreferencesEditor Clear();
 
         bool Commit();
-
-        void Apply();
     }
 
     internal class SharedPreferences : ISharedPreferences
@@ -65,7 +57,6 @@ namespace Android.Content
                 {
                     case "boolean": mValues[name] = bool.Parse(value); break;
                     case "int": mValues[name] = int.Parse(value); break;
-                    case "long": mValues[name] = long.Parse(value); break;
                     case "string": mValues[name] = element.Value; break;
                 }
             }
@@ -93,13 +84,9 @@ namespace Android.Content
             }
         }
 
-        public bool Contains(string key) => Read(key) != null;
-
         public bool GetBoolean(string key, bool defValue) => Read(key) is bool value ? value : defValue;
 
         public int GetInt(string key, int defValue) => Read(key) is int value ? value : defValue;
-
-        public long GetLong(string key, long defValue) => Read(key) is long value ? value : defValue;
 
         public string GetString(string key, string defValue) => Read(key) is string value ? value : defValue;
 
@@ -134,7 +121,7 @@ namespace Android.Content
                 }
                 var map = new XElement("map", mValues.Select(pair => pair.Value is string text
                     ? new XElement("string", new XAttribute("name", pair.Key), text)
-                    : new XElement(pair.Value is bool ? "boolean" : pair.Value is int ? "int" : "long",
+                    : new XElement(pair.Value is bool ? "boolean" : "int",
                         new XAttribute("name", pair.Key), new XAttribute("value", pair.Value.ToString().ToLowerInvariant()))));
                 Directory.CreateDirectory(Path.GetDirectoryName(mPath));
                 new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(mPath);
@@ -158,8 +145,6 @@ namespace Android.Content
 
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
 
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
 
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);
@@ -174,11 +159,6 @@ namespace Android.Content
             {
                 mPrefs.Write(mChanges, mClear);
                 return true;
-            }
-
-            public void Apply()
-            {
-                Commit();
             }
 
             private ISharedPreferencesEditor Put(string key, object value)
