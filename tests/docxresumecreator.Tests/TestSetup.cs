@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Device;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,6 +22,17 @@ namespace docxresumecreator.Tests
             Directory.CreateDirectory(Path.Combine(DataDir, "files"));
             Environment.SetEnvironmentVariable("HOME", Path.Combine(DataDir, "files"));
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.Combine(DataDir, "files"));
+        }
+
+        /// <summary>
+        /// Starts the app on a phone with a new data folder, picks English and returns at the home screen.
+        /// </summary>
+        public static Phone Home(string name, params string[] installed)
+        {
+            var phone = Phone.Start(Path.Combine(DataDir, name), installed);
+            phone.Run("item 0");
+            Assert.StartsWith("activity: MainActivity", phone.Screen);
+            return phone;
         }
     }
 }
