@@ -165,7 +165,7 @@ namespace docxresumecreator.Activities
             {
                 // The caller's chosen action is passed through the dialog and read back here, so
                 // the same save path can serve back, work experience and profile detail.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
                 if (resultCode == Result.Ok)
                 {
                     // mProfile is set by the load in OnResume. The save assumes that load has

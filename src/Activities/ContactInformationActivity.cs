@@ -163,7 +163,7 @@ namespace docxresumecreator.Activities
 
             if (requestCode == Constant.CONTACT_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
                 if (resultCode == Result.Ok)
                 {
                     // No stored contact was loaded for this profile, so a new record is built.

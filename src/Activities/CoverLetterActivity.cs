@@ -271,7 +271,7 @@ namespace docxresumecreator.Activities
 			mRequestCode = requestCode;
 			if (requestCode == Constant.COVER_LETTER_ACTIVITY_SAVE_REQUEST_CODE)
 			{
-				int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+				int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 				// Ok saves the fields and then navigates; FirstUser ("don't save") navigates without saving.
 				if (resultCode == Result.Ok)
 				{

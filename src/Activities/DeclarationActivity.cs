@@ -211,7 +211,7 @@ namespace docxresumecreator.Activities
 			mRequestCode = requestCode;
 			if (requestCode == Constant.DECLARATION_ACTIVITY_SAVE_REQUEST_CODE)
 			{
-				int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+				int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 				// Ok writes the text into the loaded profile and saves it, then navigates;
 				// FirstUser ("don't save") navigates without saving.
 				if (resultCode == Result.Ok)

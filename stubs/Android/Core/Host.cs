@@ -330,7 +330,8 @@ namespace Android.StandIn
             }
             else if (existing != null && flags.HasFlag(ActivityFlags.ClearTop))
             {
-                for (int i = Stack.Count - 1; i >= Stack.IndexOf(existing); i--)
+                // The existing one and all above it go (its index is taken before it leaves the stack).
+                for (int i = Stack.Count - 1, from = Stack.IndexOf(existing); i >= from; i--)
                 {
                     Destroy(Stack[i]);
                 }
