@@ -337,8 +337,9 @@ namespace docxresumecreator.Activities
             if (requestCode == Constants.Constant.PHOTO_SIGNATURE_ACTIVITY_SAVE_REQUEST_CODE)
             {
                 // The prompt echoes back the menu id that opened it, so the same navigation can
-                // resume after saving or discarding. -1 matches no case and does nothing.
-                int optionId = intentIn.GetIntExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, -1);
+                // resume after saving or discarding. -1 matches no case and does nothing; a prompt
+                // closed with Back returns no intent.
+                int optionId = intentIn?.GetIntExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 if (resultCode == Result.Ok)
                 {

@@ -1,7 +1,10 @@
 // Stand-in for the AndroidX bindings the app uses: AppCompatActivity and ActionBarDrawerToggle
 // (AndroidX.AppCompat.App), fragments (AndroidX.Fragment.App), ContextCompat and FileProvider
 // (AndroidX.Core.Content) and the AndroidX.Core.Content.Res namespace.
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -123,14 +126,24 @@ namespace AndroidX.Core.Content
     }
 
     /// <summary>
-    /// content:// uris for the app's files: content://&lt;authority&gt;/root/&lt;absolute path&gt;, as a
-    /// root-path entry of FileProvider's paths gives them.
+    /// content:// uris for the app's files as FileProvider gives them: content://&lt;authority&gt;/&lt;name&gt;/&lt;path&gt;,
+    /// after the most specific root of the provider's paths resource (manifest meta-data
+    /// android.support.FILE_PROVIDER_PATHS) that holds the file; a file under none of them is refused.
     /// </summary>
     public class FileProvider
     {
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            return Android.Net.Uri.Parse("content://" + authority + "/root" + Path.GetFullPath(file.AbsolutePath));
+            var path = Path.GetFullPath(file.AbsolutePath);
+            var root = Roots(authority).Where(r => path == r.Dir || path.StartsWith(r.Dir.TrimEnd('/') + "/"))
+                .OrderByDescending(r => r.Dir.Length).FirstOrDefault();
+            if (root.Name == null)
+            {
+                throw new Java.Lang.RuntimeException("Failed to find configured root that contains " + path);
+            }
+            var relative = path.Substring(root.Dir.Length).TrimStart('/');
+            return Android.Net.Uri.Parse("content://" + authority + "/" + System.Uri.EscapeDataString(root.Name) + "/" +
+                string.Join("/", relative.Split('/').Select(System.Uri.EscapeDataString)));
         }
 
         /// <summary>The file behind a uri of the app's provider or a file:// uri; null for others.</summary>
@@ -140,8 +153,43 @@ namespace AndroidX.Core.Content
             {
                 return uri.Path;
             }
-            var path = uri?.Path;
-            return uri?.Scheme == "content" && path != null && path.StartsWith("/root/") ? path.Substring(5) : null;
+            var authority = uri?.Scheme == "content" ? uri.ToString().Substring("content://".Length).Split('/')[0] : null;
+            var parts = uri?.Path?.TrimStart('/').Split('/', 2);
+            var root = authority == null || parts == null ? default : Roots(authority).FirstOrDefault(r => r.Name == parts[0]);
+            return root.Name == null ? null : Path.Combine(root.Dir, parts.Length > 1 ? parts[1] : string.Empty);
+        }
+
+        /// <summary>The named roots of the provider's paths resource, as folders of the device.</summary>
+        private static List<(string Name, string Dir)> Roots(string authority)
+        {
+            var roots = new List<(string Name, string Dir)>();
+            if (!Host.Manifest.ProviderPaths.TryGetValue(authority, out var resource) || resource == null)
+            {
+                return roots;
+            }
+            var file = Path.Combine(ResourceTable.Folder, "xml", resource + ".xml");
+            var external = Host.Application.GetExternalFilesDir(null).AbsolutePath;
+            foreach (var entry in File.Exists(file) ? XDocument.Load(file).Root.Elements() : Enumerable.Empty<XElement>())
+            {
+                XNamespace android = "http://schemas.android.com/apk/res/android";
+                string dir = entry.Name.LocalName switch
+                {
+                    "root-path" => "/",
+                    "files-path" => Path.Combine(Host.DataDir, "files"),
+                    "cache-path" => Path.Combine(Host.DataDir, "cache"),
+                    "external-path" => Host.ExternalDir,
+                    "external-files-path" => external,
+                    "external-cache-path" => Path.Combine(Path.GetDirectoryName(external), "cache"),
+                    _ => null,
+                };
+                var name = (string)entry.Attribute("name") ?? (string)entry.Attribute(android + "name");
+                var sub = (string)entry.Attribute("path") ?? (string)entry.Attribute(android + "path") ?? string.Empty;
+                if (dir != null && name != null)
+                {
+                    roots.Add((name, Path.GetFullPath(Path.Combine(dir, sub))));
+                }
+            }
+            return roots;
         }
     }
 }

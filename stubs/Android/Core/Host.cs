@@ -28,6 +28,7 @@ namespace Android.StandIn
         public string VersionName;
         public string Label;
         public HashSet<string> Permissions = new HashSet<string>();
+        public Dictionary<string, string> ProviderPaths = new Dictionary<string, string>();
 
         public static AppManifest Load()
         {
@@ -41,6 +42,15 @@ namespace Android.StandIn
                 manifest.VersionName = (string)root.Attribute(android + "versionName");
                 manifest.Label = (string)root.Element("application")?.Attribute(android + "label");
                 manifest.Permissions.UnionWith(root.Elements("uses-permission").Select(e => (string)e.Attribute(android + "name")));
+                // A FileProvider's paths resource (@xml/NAME), by each of its authorities.
+                foreach (var provider in root.Element("application")?.Elements("provider") ?? Enumerable.Empty<XElement>())
+                {
+                    var paths = provider.Elements("meta-data").FirstOrDefault(m => (string)m.Attribute(android + "name") == "android.support.FILE_PROVIDER_PATHS");
+                    foreach (var authority in ((string)provider.Attribute(android + "authorities") ?? string.Empty).Split(';'))
+                    {
+                        manifest.ProviderPaths[authority] = ((string)paths?.Attribute(android + "resource"))?.Replace("@xml/", string.Empty);
+                    }
+                }
             }
             return manifest;
         }
@@ -520,13 +530,54 @@ namespace Android.StandIn
             {
                 var intent = sWaiting.Intent.Action == Intent.ActionChooser ? (Intent)sWaiting.Intent.Extras.Get(Intent.ExtraIntent) : sWaiting.Intent;
                 var output = intent.GetParcelableExtra(MediaStore.ExtraOutput) as Android.Net.Uri;
-                if (output != null)
+                if (output != null && intent.Action == "com.android.camera.action.CROP")
+                {
+                    if (!Crop(path, intent, FileProvider.PathOf(output)))
+                    {
+                        Post(() => EndWait(Result.Canceled, null));
+                        return true;
+                    }
+                }
+                else if (output != null)
                 {
                     File.Copy(path, FileProvider.PathOf(output), true);
                 }
                 data = new Intent().SetData(output ?? Android.Net.Uri.FromFile(new Java.IO.File(path)));
             }
             Post(() => EndWait(Result.Ok, data));
+            return true;
+        }
+
+        /// <summary>
+        /// The crop app's output: the middle of the picture at aspectX:aspectY, scaled to outputX by
+        /// outputY (where given), written as a JPEG; false (cancelled) for a file that is no picture.
+        /// </summary>
+        private static bool Crop(string source, Intent intent, string output)
+        {
+            using (var picture = SkiaSharp.SKBitmap.Decode(source))
+            {
+                if (picture == null)
+                {
+                    return false;
+                }
+                int aspectX = intent.GetIntExtra("aspectX", 0), aspectY = intent.GetIntExtra("aspectY", 0);
+                int width = picture.Width, height = picture.Height;
+                if (aspectX > 0 && aspectY > 0)
+                {
+                    width = Math.Min(picture.Width, picture.Height * aspectX / aspectY);
+                    height = width * aspectY / aspectX;
+                }
+                var area = SkiaSharp.SKRectI.Create((picture.Width - width) / 2, (picture.Height - height) / 2, width, height);
+                var info = new SkiaSharp.SKImageInfo(intent.GetIntExtra("outputX", width), intent.GetIntExtra("outputY", height));
+                using (var cropped = new SkiaSharp.SKBitmap(info))
+                using (var canvas = new SkiaSharp.SKCanvas(cropped))
+                using (var image = SkiaSharp.SKImage.FromBitmap(picture))
+                using (var stream = File.Create(output))
+                {
+                    canvas.DrawImage(image, area, SkiaSharp.SKRect.Create(info.Width, info.Height), new SkiaSharp.SKSamplingOptions(SkiaSharp.SKFilterMode.Linear));
+                    cropped.Encode(stream, SkiaSharp.SKEncodedImageFormat.Jpeg, 90);
+                }
+            }
             return true;
         }
 
