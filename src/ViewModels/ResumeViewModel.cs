@@ -12,8 +12,9 @@ namespace docxresumecreator.ViewModels
     public class ResumeViewModel
     {
         /// <summary>
-        /// Every .docx in the folder by creation time: 1 ascending, otherwise (0, or -1 when never
-        /// chosen) newest first. An absent folder gives an empty list.
+        /// Every .docx in the folder by file name (ResumeActivity keeps the choice under SORT_NAME):
+        /// 1 ascending, otherwise (0, or -1 when never chosen) descending. An absent folder gives an
+        /// empty list.
         /// </summary>
         public List<FileBasicInfoModel> QueryAllResumes(int sortBy)
         {
@@ -35,7 +36,7 @@ namespace docxresumecreator.ViewModels
                 });
             }
 
-            resumes.Sort((a, b) => sortBy == 1 ? a.CompareCreatedDateTo(b) : b.CompareCreatedDateTo(a));
+            resumes.Sort((a, b) => sortBy == 1 ? a.CompareFileNameTo(b) : b.CompareFileNameTo(a));
             return resumes;
         }
 
