@@ -175,9 +175,22 @@ namespace Android.StandIn
             var raw = element.Value;
             var sb = new StringBuilder();
             bool quoted = false;
+            // Whitespace outside quotes collapses to one space, written only before more text, so the
+            // value is trimmed outside the quotes while spaces inside them are kept, as aapt does.
+            bool space = false;
             for (int i = 0; i < raw.Length; i++)
             {
                 char c = raw[i];
+                if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    space = true;
+                    continue;
+                }
+                if (space && c != '"' && sb.Length > 0 && sb[sb.Length - 1] != ' ')
+                {
+                    sb.Append(' ');
+                }
+                space = space && c == '"';
                 if (c == '\\' && i + 1 < raw.Length)
                 {
                     char e = raw[++i];
@@ -195,19 +208,12 @@ namespace Android.StandIn
                 {
                     quoted = !quoted;
                 }
-                else if (char.IsWhiteSpace(c) && !quoted)
-                {
-                    if (sb.Length > 0 && sb[sb.Length - 1] != ' ')
-                    {
-                        sb.Append(' ');
-                    }
-                }
                 else
                 {
                     sb.Append(c);
                 }
             }
-            return quoted ? sb.ToString() : sb.ToString().Trim();
+            return sb.ToString();
         }
     }
 }
