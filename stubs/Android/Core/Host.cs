@@ -46,7 +46,11 @@ namespace Android.StandIn
         }
     }
 
-    /// <summary>An activity of another app, started for a result, waiting for the device's answer.</summary>
+    /// <summary>
+    /// An activity of another app, started for a result, waiting for the device's answer. An intent sender's
+    /// screen (Drive's picker and create-file screen) is a dialog over the app: it pauses the app's activities
+    /// without stopping them.
+    /// </summary>
     internal class Waiting
     {
         public Activity Caller;
@@ -268,6 +272,10 @@ namespace Android.StandIn
         {
             AddEvent("intent sender: " + sender.Description);
             Post(() => Wait(new Waiting { Caller = caller, RequestCode = requestCode, Sender = sender, App = sender.Description }));
+            if (sender.AnswersItself)
+            {
+                Post(() => EndWait(Result.Ok, sender.Answer(null)));
+            }
         }
 
         /// <summary>
@@ -330,7 +338,9 @@ namespace Android.StandIn
             }
             else if (existing != null && flags.HasFlag(ActivityFlags.ClearTop))
             {
-                for (int i = Stack.Count - 1; i >= Stack.IndexOf(existing); i--)
+                // Destroy takes each activity off the stack, so the bottom of the cleared part is fixed first.
+                int bottom = Stack.IndexOf(existing);
+                for (int i = Stack.Count - 1; i >= bottom; i--)
                 {
                     Destroy(Stack[i]);
                 }
@@ -374,7 +384,7 @@ namespace Android.StandIn
         private static List<Activity> Visible()
         {
             var visible = new List<Activity>();
-            for (int i = Stack.Count - 1; i >= 0 && sWaiting == null; i--)
+            for (int i = Stack.Count - 1; i >= 0 && (sWaiting == null || sWaiting.Sender != null); i--)
             {
                 visible.Add(Stack[i]);
                 if (!Stack[i].DialogTheme)

@@ -217,15 +217,19 @@ namespace Android.Content
     {
         /// <param name="description">What the device screen shows while it waits.</param>
         /// <param name="answer">Makes the result data from the file the user picks (`pick FILE`).</param>
-        public IntentSender(string description, Func<string, Intent> answer)
+        /// <param name="answersItself">The screen needs no pick: it answers Ok at once (answer gets null).</param>
+        public IntentSender(string description, Func<string, Intent> answer, bool answersItself = false)
         {
             Description = description;
             Answer = answer;
+            AnswersItself = answersItself;
         }
 
         internal string Description { get; }
 
         internal Func<string, Intent> Answer { get; }
+
+        internal bool AnswersItself { get; }
 
         public class SendIntentException : Java.Lang.Exception
         {

@@ -126,8 +126,13 @@ namespace Android.Graphics
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
         {
-            var bitmap = SKBitmap.Decode(new System.ReadOnlySpan<byte>(data, offset, length));
-            return bitmap == null ? null : new Bitmap(bitmap);
+            // SKBitmap.Decode throws where no codec reads the data; Android answers null.
+            using (var bytes = SKData.CreateCopy(new System.ReadOnlySpan<byte>(data, offset, length)))
+            using (var codec = SKCodec.Create(bytes))
+            {
+                var bitmap = codec == null ? null : SKBitmap.Decode(codec);
+                return bitmap == null ? null : new Bitmap(bitmap);
+            }
         }
 
         public static Bitmap DecodeFile(string pathName, Options opts)

@@ -325,18 +325,18 @@ namespace Android.Gms.Drive
         }
 
         /// <summary>
-        /// Drive's create-file screen: `pick` (of any file) saves the contents into the drive under the title, `back` cancels.
+        /// Drive's create-file screen: it saves the contents into the drive under the title and answers Ok by itself.
         /// </summary>
         public IntentSender Build(GoogleApiClient client)
         {
             var contents = (DriveContentsImpl)mContents;
             var title = mMetadata.Title;
-            return new IntentSender("Drive: create file " + title + " (" + mMetadata.MimeType + "); pick any file to save it", picked =>
+            return new IntentSender("Drive: create file " + title + " (" + mMetadata.MimeType + ")", picked =>
             {
                 var path = Path.Combine(DriveClass.Folder, Path.GetFileName(title));
                 File.WriteAllBytes(path, contents.Written);
                 return new Intent().PutExtra("response_drive_id", new DriveId(path));
-            });
+            }, true);
         }
     }
 
