@@ -56,7 +56,11 @@ namespace Android.StandIn
         }
     }
 
-    /// <summary>An activity of another app, started for a result, waiting for the device's answer.</summary>
+    /// <summary>
+    /// An activity of another app, started for a result, waiting for the device's answer. An intent sender's
+    /// screen (Drive's picker and create-file screen) is a dialog over the app: it pauses the app's activities
+    /// without stopping them.
+    /// </summary>
     internal class Waiting
     {
         public Activity Caller;
@@ -278,6 +282,10 @@ namespace Android.StandIn
         {
             AddEvent("intent sender: " + sender.Description);
             Post(() => Wait(new Waiting { Caller = caller, RequestCode = requestCode, Sender = sender, App = sender.Description }));
+            if (sender.AnswersItself)
+            {
+                Post(() => EndWait(Result.Ok, sender.Answer(null)));
+            }
         }
 
         /// <summary>
@@ -385,7 +393,7 @@ namespace Android.StandIn
         private static List<Activity> Visible()
         {
             var visible = new List<Activity>();
-            for (int i = Stack.Count - 1; i >= 0 && sWaiting == null; i--)
+            for (int i = Stack.Count - 1; i >= 0 && (sWaiting == null || sWaiting.Sender != null); i--)
             {
                 visible.Add(Stack[i]);
                 if (!Stack[i].DialogTheme)
