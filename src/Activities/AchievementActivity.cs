@@ -197,7 +197,7 @@ namespace docxresumecreator.Activities
             if (requestCode == Constant.ACHIEVEMENT_ACTIVITY_SAVE_REQUEST_CODE)
             {
                 // The menu action that was deferred until the user answered the save prompt.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 // Ok means save: delete the removed entries, write the section with its current
                 // entries, then carry out the deferred action.

@@ -189,7 +189,7 @@ namespace docxresumecreator.Activities
             {
                 // The dialog echoes back the option id it was started with; -1 matches no case in
                 // OnOptionsItemSelectedEx, so nothing follows.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
                 if (resultCode == Result.Ok)
                 {
                     //https://forums.xamarin.com/discussion/8139/how-to-update-ui-from-task-c-sharp

@@ -217,9 +217,8 @@ namespace docxresumecreator.Activities
 
             if (requestCode == Constant.INTEREST_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                // intentIn is read without a null check, so the dialog must always return an
-                // intent carrying the option id.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                // Back on the dialog gives a null intent; -1 then matches no option.
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 if (resultCode == Result.Ok)
                 {

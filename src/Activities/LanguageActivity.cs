@@ -208,8 +208,8 @@ namespace docxresumecreator.Activities
 
             if (requestCode == Constant.LANGUAGE_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                // intentIn is used without a null check, so the dialog has to return an intent.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                // Back on the dialog gives a null intent; -1 then matches no option.
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 if (resultCode == Result.Ok)
                 {

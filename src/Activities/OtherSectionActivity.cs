@@ -133,8 +133,8 @@ namespace docxresumecreator.Activities
                     // so the list reads them from the current locale's resources.
                     return mViewModel.QueryOtherSections(mProfileId, new List<string>()
                     {
-                        Resources.GetString(Resource.String.section_referees),
-                        Resources.GetString(Resource.String.section_projects),
+                        Resources.GetString(Resource.String.phSkill),
+                        Resources.GetString(Resource.String.Achievement),
                         Resources.GetString(Resource.String.section_languages),
                         Resources.GetString(Resource.String.section_interests)
                     });
@@ -165,8 +165,8 @@ namespace docxresumecreator.Activities
                     mViewModel.DeleteById(intentIn.GetIntExtra(Constant.SECTION_OTHER_DELETE_ID, -1), true);
                     return mViewModel.QueryOtherSections(mProfileId, new List<string>()
                     {
-                        Resources.GetString(Resource.String.section_referees),
-                        Resources.GetString(Resource.String.section_projects),
+                        Resources.GetString(Resource.String.phSkill),
+                        Resources.GetString(Resource.String.Achievement),
                         Resources.GetString(Resource.String.section_languages),
                         Resources.GetString(Resource.String.section_interests)
                     });
@@ -197,8 +197,8 @@ namespace docxresumecreator.Activities
             {
                 return mViewModel.QueryOtherSections(mProfileId, new List<string>()
                 {
-                    Resources.GetString(Resource.String.section_referees),
-                    Resources.GetString(Resource.String.section_projects),
+                    Resources.GetString(Resource.String.phSkill),
+                    Resources.GetString(Resource.String.Achievement),
                     Resources.GetString(Resource.String.section_languages),
                     Resources.GetString(Resource.String.section_interests)
                 });

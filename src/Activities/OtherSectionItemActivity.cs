@@ -148,7 +148,7 @@ namespace docxresumecreator.Activities
             mRequestCode = requestCode;
             if (requestCode == OTHER_SECTION_ITEM_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                var optionId = intentIn.GetIntExtra(OPTION_ITEM_SELECTED_ID, -1);
+                var optionId = intentIn?.GetIntExtra(OPTION_ITEM_SELECTED_ID, -1) ?? -1;
                 if (resultCode == Result.Ok)
                 {
                     // An empty name aborts the save and keeps the screen open; the user must leave

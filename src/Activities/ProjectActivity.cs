@@ -196,7 +196,7 @@ namespace docxresumecreator.Activities
             {
                 // -1 matches no case in OnOptionsItemSelectedEx, so then the save runs and nothing
                 // else happens.
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 // Save
                 if (resultCode == Result.Ok)

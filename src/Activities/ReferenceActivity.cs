@@ -216,7 +216,7 @@ namespace docxresumecreator.Activities
 
             if (requestCode == Constant.REFERENCE_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 // Ok means save, FirstUser means discard; any other result, such as a cancel,
                 // leaves the edits and the dirty flag in place.

@@ -211,7 +211,7 @@ namespace docxresumecreator.Activities
 
             if (requestCode == Constant.SKILL_ACTIVITY_SAVE_REQUEST_CODE)
             {
-                int optionId = intentIn.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1);
+                int optionId = intentIn?.GetIntExtra(Constant.OPTION_ITEM_SELECTED_ID, -1) ?? -1;
 
                 // Ok saves, FirstUser discards, and any other result keeps the edits pending.
                 if (resultCode == Result.Ok)

@@ -59,11 +59,10 @@ namespace docxresumecreator.adapters
             {
                 castHolder.mLeavingDateEd.Text = mParent.Resources.GetString(Resource.String.present);
                 mList[position].LeavingDate = mParent.Resources.GetString(Resource.String.present);
+                castHolder.mLeavingDateEd.Enabled = false;
             }
             else
             {
-                // The non-current branch enables the field but this branch does not disable it at
-                // bind time; only the switch handler disables it.
                 castHolder.mLeavingDateEd.Enabled = true;
             }
 

@@ -68,6 +68,10 @@ namespace Device
                     {
                         return verb == "tap" && rest.Length == 1 && SelectDrawerItem(rest[0]) ? null : absent;
                     }
+                    if (!view.Enabled)
+                    {
+                        return "#" + rest[0] + " is disabled";
+                    }
                     if (verb == "check" && !(view is CompoundButton))
                     {
                         return view.GetType().Name + " cannot be checked";
@@ -79,6 +83,10 @@ namespace Device
                     if (missing != null)
                     {
                         return missing;
+                    }
+                    if (!field.Enabled)
+                    {
+                        return "#" + rest[0] + " is disabled";
                     }
                     if (!(field is EditText edit))
                     {

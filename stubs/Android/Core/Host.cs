@@ -330,7 +330,8 @@ namespace Android.StandIn
             }
             else if (existing != null && flags.HasFlag(ActivityFlags.ClearTop))
             {
-                for (int i = Stack.Count - 1; i >= Stack.IndexOf(existing); i--)
+                int bottom = Stack.IndexOf(existing);
+                for (int i = Stack.Count - 1; i >= bottom; i--)
                 {
                     Destroy(Stack[i]);
                 }
