@@ -22,12 +22,12 @@ namespace docxresumecreator.Tests
             return phone.Run("tap " + item);
         }
 
-        /// <summary>Leaves home for Profiles and comes back, n times; gives the last screen.</summary>
+        /// <summary>Leaves home for Templates and comes back, n times; gives the last screen.</summary>
         private static string Return(Phone phone, int n)
         {
             for (int i = 0; i < n; i++)
             {
-                phone.Run("tap profile_btn");
+                phone.Run("tap template_btn");
                 phone.Run("back");
             }
             return phone.Screen;

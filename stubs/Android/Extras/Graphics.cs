@@ -126,7 +126,9 @@ namespace Android.Graphics
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
         {
-            var bitmap = SKBitmap.Decode(new System.ReadOnlySpan<byte>(data, offset, length));
+            using var copy = SKData.CreateCopy(new System.ReadOnlySpan<byte>(data, offset, length));
+            using var codec = SKCodec.Create(copy);
+            var bitmap = codec == null ? null : SKBitmap.Decode(codec);
             return bitmap == null ? null : new Bitmap(bitmap);
         }
 
