@@ -68,7 +68,7 @@ namespace docxresumecreator.Tests
             {
                 var screen = phone.Run("tap resume_item_view_item_layout 0");
                 Assert.Contains("intent to " + Word + ": action=android.intent.action.VIEW data=" + Uri, screen);
-                Assert.Matches("data=content://.*/Open me\\.docx type=application/msword flags=GrantReadUriPermission", screen);
+                Assert.Matches("data=content://.*/Open%20me\\.docx type=application/msword flags=GrantReadUriPermission", screen);
             }
         }
 
@@ -94,7 +94,7 @@ namespace docxresumecreator.Tests
             using (var phone = AtList("files-share", new[] { "Share me" }))
             {
                 var screen = phone.Run("tap resume_item_view_share_profile_button 0");
-                Assert.Matches("action=android.intent.action.SEND .*android.intent.extra.STREAM=content://.*/Share me\\.docx", screen);
+                Assert.Matches("action=android.intent.action.SEND .*android.intent.extra.STREAM=content://.*/Share%20me\\.docx", screen);
             }
         }
 
