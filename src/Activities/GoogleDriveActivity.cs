@@ -51,10 +51,12 @@ namespace docxresumecreator.Activities
                 // The callback hands over a plain Java object; it is wrapped as the
                 // contents-result interface without taking ownership of the JNI handle.
                 IDriveApiDriveContentsResult driveContentsResult = Java.Lang.Object.GetObject<IDriveApiDriveContentsResult>(result.Handle, Android.Runtime.JniHandleOwnership.DoNotTransfer);
-                // On a failed result nothing is written and the busy dialog shown above stays
-                // open.
+                // On a failed result nothing is written and the busy dialog shown above is
+                // dismissed.
                 if (driveContentsResult.Status.IsSuccess && mIsExportProfile == true)
                 {
+                    // Cleared once started, so a reconnect on return does not export again.
+                    mIsExportProfile = false;
                     var outputStream = driveContentsResult.DriveContents.OutputStream;
                     var profileModel = mDatabaseRepositoryViewModel.GetWithChildren<ProfileModel>(mProfileId, true);
                     // The profile is written into the new Drive contents before they are passed to
@@ -77,6 +79,10 @@ namespace docxresumecreator.Activities
                     // under the export request code.
                     StartIntentSenderForResult(intentSender, Constant.GOOGLE_DRIVE_EXPORT_SEND_INTENT_REQUEST_CODE, null, 0, 0, 0);
                 }
+                else
+                {
+                    RunOnUiThread(() => mDialog.Dismiss());
+                }
                 Log.Info("My test", "OnResult>");
             });
         }
@@ -90,6 +96,8 @@ namespace docxresumecreator.Activities
             Log.Info("My test", "OnConnected<");
             if (mIsImportProfile)
             {
+                // Cleared once started, so a reconnect on return does not open the picker again.
+                mIsImportProfile = false;
                 ImportProfileToApp();
             }
             if (mIsExportProfile)
@@ -122,7 +130,7 @@ namespace docxresumecreator.Activities
             {
                 GoogleApiAvailability
                     .Instance
-                    .GetErrorDialog(this, result.ErrorCode, Constant.GOOGLE_DRIVE_IMPORT_SEND_INTENT_REQUEST_CODE)
+                    .GetErrorDialog(this, result.ErrorCode, Constant.GOOGLE_DRIVE_RECONNECTION_REQUEST_CODE)
                     ?.Show();
             }
             Log.Info("My test", "OnConnectionFailed>");
@@ -187,12 +195,12 @@ namespace docxresumecreator.Activities
                             mDatabaseRepositoryViewModel.InsertWithChildren(profileModel, true);
                         }
                     })
-                    .ContinueWith(_ =>
+                    .ContinueWith(imported =>
                     //https://forums.xamarin.com/discussion/8139/how-to-update-ui-from-task-c-sharp
                     //  This code will update UI controls from the new thread
                     RunOnUiThread(() =>
                     {
-                        Toast.MakeText(this, Resource.String.import_from_google_drive_successful_text, ToastLength.Short).Show();
+                        Toast.MakeText(this, imported.IsFaulted ? Resource.String.import_to_google_drive_failed_text : Resource.String.import_from_google_drive_successful_text, ToastLength.Short).Show();
                         var intent = new Intent(this, typeof(ProfileActivity));
                         // SetFlags replaces the flag set each time, so only ClearTop is in effect
                         // when the activity starts.
@@ -210,6 +218,11 @@ namespace docxresumecreator.Activities
                 intent.SetFlags(ActivityFlags.NoHistory);
                 intent.SetFlags(ActivityFlags.ClearTop);
                 StartActivity(intent);
+                mDialog.Dismiss();
+            }
+            else if (requestCode == Constant.GOOGLE_DRIVE_EXPORT_SEND_INTENT_REQUEST_CODE)
+            {
+                // The create-file screen was cancelled: the busy dialog shown at export start closes.
                 mDialog.Dismiss();
             }
             if (requestCode == Constant.GOOGLE_DRIVE_RECONNECTION_REQUEST_CODE
@@ -255,7 +268,7 @@ namespace docxresumecreator.Activities
             Log.Info("My test", "OnStart<");
             base.OnStart();
             // Connects on each start and disconnects on stop, so every return to the foreground
-            // runs OnConnected again with the same flags.
+            // runs OnConnected again; the flags are cleared once their screen is started.
             if (mGoogleApiClient.IsConnected == false)
             {
                 mGoogleApiClient.Connect();

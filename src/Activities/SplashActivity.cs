@@ -54,9 +54,11 @@ namespace docxresumecreator.Activities
 
             // The raw resource is read fully into memory because GifImageView takes the whole GIF
             // as a byte array.
-            var stream = Resources.OpenRawResource(Resource.Raw.delmarva);
-            var gifByteArray = ConvertByteArray(stream);
-            this.mGif.SetBytes(gifByteArray);
+            using (var stream = Resources.OpenRawResource(Resource.Raw.delmarva))
+            {
+                var gifByteArray = ConvertByteArray(stream);
+                this.mGif.SetBytes(gifByteArray);
+            }
 
 
             // The flag is false until a launch finishes, so the language dialog shows on first

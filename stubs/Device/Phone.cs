@@ -122,7 +122,7 @@ namespace Device
                         ? (Host.Date(date) ? null : "no date picker open") : "usage: date YYYY-MM-DD";
                 case "pick":
                     var file = string.Join(" ", rest);
-                    return !File.Exists(file) ? "no file " + file : Host.Pick(file) ? null : "nothing is waiting for a file";
+                    return !File.Exists(file) && !Directory.Exists(file) ? "no file " + file : Host.Pick(file) ? null : "nothing is waiting for a file";
                 case "draw":
                     var notFound = Find(rest.Take(1).ToArray(), false, out var pad, out _);
                     if (notFound != null)

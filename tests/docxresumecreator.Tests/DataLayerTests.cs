@@ -103,5 +103,24 @@ namespace docxresumecreator.Tests
 
             Assert.Equal(JsonConvert.SerializeObject(profile), JsonConvert.SerializeObject(loaded));
         }
+
+        [Fact]
+        public void UrlKeepsOneSuffixThroughDatabaseAndJson()
+        {
+            var service = new ProfileStorageService();
+            var viewModel = new DatabaseRepositoryViewModel();
+            var profile = new ProfileModel { ProfileName = "Url", Url = "dir" };
+            var expected = "dir\\" + profile.Uuid + ".json";
+            viewModel.InsertWithChildren(profile, true);
+            var stored = viewModel.GetWithChildren<ProfileModel>(profile.Id, true);
+
+            var stream = new MemoryStream();
+            service.SaveFile(new StreamWriter(stream), stored);
+            var loaded = service.LoadFile(new StreamReader(new MemoryStream(stream.ToArray())));
+            viewModel.InsertWithChildren(loaded, true);
+
+            Assert.Equal(new[] { expected, expected, expected }, new[] { profile.Url, stored.Url, loaded.Url });
+            Assert.Equal(expected, viewModel.GetWithChildren<ProfileModel>(loaded.Id, true).Url);
+        }
     }
 }

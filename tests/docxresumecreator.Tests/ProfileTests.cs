@@ -187,7 +187,8 @@ namespace docxresumecreator.Tests
             using (var phone = TestSetup.Home("profiles-export"))
             {
                 phone.Run("tap profile_btn");
-                var back = phone.Run("tap id_upload_btn " + Row(phone, name));
+                Assert.Contains("waiting for Drive: create file " + name + ".json", phone.Run("tap id_upload_btn " + Row(phone, name)));
+                var back = phone.Run("pick " + Path.GetDirectoryName(file));
                 Assert.StartsWith("activity: ProfileActivity", back);
                 Assert.Contains("toast: " + Text(Resource.String.export_to_google_drive_successful_text), back);
                 using (var reader = new StreamReader(file))
@@ -203,6 +204,42 @@ namespace docxresumecreator.Tests
             var both = Stored(name);
             Assert.Equal(2, both.Length);
             Assert.All(both, p => Assert.Equal(original, Content(p)));
+        }
+
+        [Fact]
+        public void ExportCancelledAtDriveClosesTheBusyDialog()
+        {
+            var name = "Cancel " + Guid.NewGuid().ToString("N");
+            Insert(name);
+            using (var phone = TestSetup.Home("profiles-export-cancel"))
+            {
+                phone.Run("tap profile_btn");
+                Assert.Contains("dialog:", phone.Run("tap id_upload_btn " + Row(phone, name)));
+                var screen = phone.Run("back");
+                Assert.StartsWith("activity: GoogleDriveActivity", screen);
+                Assert.DoesNotContain("dialog:", screen);
+                Assert.StartsWith("activity: ProfileActivity", phone.Run("back"));
+            }
+            Assert.False(File.Exists(Path.Combine(TestSetup.DataDir, "profiles-export-cancel", "drive", name + ".json")));
+        }
+
+        [Fact]
+        public void ImportOfFileThatIsNoProfileSaysItFailed()
+        {
+            var file = Path.Combine(TestSetup.DataDir, "profiles-import-bad", "drive", "notes.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "not a profile");
+            using (var phone = TestSetup.Home("profiles-import-bad"))
+            {
+                phone.Run("tap profile_btn");
+                int count = DatabaseRepository.GetItems<ProfileModel>().Count();
+                phone.Run("menu toolbar_import_profile");
+                var list = phone.Run("pick " + file);
+                Assert.StartsWith("activity: ProfileActivity", list);
+                Assert.Contains("toast: " + Text(Resource.String.import_to_google_drive_failed_text), list);
+                Assert.DoesNotContain(Text(Resource.String.import_from_google_drive_successful_text), list);
+                Assert.Equal(count, DatabaseRepository.GetItems<ProfileModel>().Count());
+            }
         }
 
         [Theory]

@@ -17,7 +17,8 @@ namespace docxresumecreator.Persistent.Entities
         public Guid Uuid { get; set; }
         /// <summary>
         /// The setter appends a backslash and "{Uuid}.json" to the value it receives. For example,
-        /// setting "dir" with a Uuid of 1234… stores "dir\1234….json".
+        /// setting "dir" with a Uuid of 1234… stores "dir\1234….json". A value already ending in
+        /// ".json" is a stored full path (read back from the database or JSON) and is kept as it is.
         /// </summary>
         public String Url
         {
@@ -26,7 +27,7 @@ namespace docxresumecreator.Persistent.Entities
             {
                 // Uuid must be set before Url, otherwise the path uses the Uuid in place at that
                 // moment; when JSON is deserialized, the order of the properties decides this.
-                url = value + string.Format("\\{0}.json", Uuid);
+                url = value != null && value.EndsWith(".json") ? value : value + string.Format("\\{0}.json", Uuid);
             }
         }
         [NotNull]

@@ -630,11 +630,11 @@ namespace Android.StandIn
             return context as Activity;
         }
 
-        /// <summary>The Back key: a dialog or another app's screen first, then the top activity.</summary>
+        /// <summary>The Back key: another app's screen (it covers the app's dialogs) or a dialog first, then the top activity.</summary>
         public static void Back()
         {
             var dialog = TopDialog;
-            if (dialog != null)
+            if (dialog != null && sWaiting == null)
             {
                 if (dialog.Cancelable)
                 {

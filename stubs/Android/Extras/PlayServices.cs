@@ -325,18 +325,19 @@ namespace Android.Gms.Drive
         }
 
         /// <summary>
-        /// Drive's create-file screen: it saves the contents into the drive under the title and answers Ok by itself.
+        /// Drive's create-file screen: `pick` of the drive folder saves the contents there under the title and
+        /// answers Ok; back cancels, as the user may on Android.
         /// </summary>
         public IntentSender Build(GoogleApiClient client)
         {
             var contents = (DriveContentsImpl)mContents;
             var title = mMetadata.Title;
+            var path = Path.Combine(DriveClass.Folder, Path.GetFileName(title));
             return new IntentSender("Drive: create file " + title + " (" + mMetadata.MimeType + ")", picked =>
             {
-                var path = Path.Combine(DriveClass.Folder, Path.GetFileName(title));
                 File.WriteAllBytes(path, contents.Written);
                 return new Intent().PutExtra("response_drive_id", new DriveId(path));
-            }, true);
+            });
         }
     }
 
