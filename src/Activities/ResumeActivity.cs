@@ -159,8 +159,12 @@ namespace docxresumecreator.Activities
             {
                 RunOnUiThread(() =>
                 {
-                    mAdapter.mList = list.Result;
-                    mAdapter.NotifyDataSetChanged();
+                    if (!list.IsFaulted)
+                    {
+                        mAdapter.mList = list.Result;
+                        mAdapter.NotifyDataSetChanged();
+                    }
+
                     dialog.Dismiss();
                 });
             });
@@ -186,8 +190,12 @@ namespace docxresumecreator.Activities
                 {
                     RunOnUiThread(() =>
                     {
-                        mAdapter.mList = list.Result;
-                        mAdapter.NotifyDataSetChanged();
+                        if (!list.IsFaulted)
+                        {
+                            mAdapter.mList = list.Result;
+                            mAdapter.NotifyDataSetChanged();
+                        }
+
                         dialog.Dismiss();
                     });
                 });
@@ -204,8 +212,12 @@ namespace docxresumecreator.Activities
                 {
                     RunOnUiThread(() =>
                     {
-                        mAdapter.mList = list.Result;
-                        mAdapter.NotifyDataSetChanged();
+                        if (!list.IsFaulted)
+                        {
+                            mAdapter.mList = list.Result;
+                            mAdapter.NotifyDataSetChanged();
+                        }
+
                         dialog.Dismiss();
                     });
                 });
@@ -222,8 +234,12 @@ namespace docxresumecreator.Activities
                 {
                     RunOnUiThread(() =>
                     {
-                        mAdapter.mList = list.Result;
-                        mAdapter.NotifyDataSetChanged();
+                        if (!list.IsFaulted)
+                        {
+                            mAdapter.mList = list.Result;
+                            mAdapter.NotifyDataSetChanged();
+                        }
+
                         dialog.Dismiss();
                     });
                 });
@@ -261,8 +277,12 @@ namespace docxresumecreator.Activities
                     {
                         RunOnUiThread(() =>
                         {
-                            mAdapter.mList = list.Result;
-                            mAdapter.NotifyDataSetChanged();
+                            if (!list.IsFaulted)
+                            {
+                                mAdapter.mList = list.Result;
+                                mAdapter.NotifyDataSetChanged();
+                            }
+
                             dialog.Dismiss();
                         });
                     });

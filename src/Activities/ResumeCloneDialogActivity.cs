@@ -59,7 +59,7 @@ namespace docxresumecreator.Activities
                 }
 
                 // The directory is created only when permission is held; otherwise the permission
-                // request is made again.
+                // request is made again and the tap ends there, as the directory cannot be listed.
                 if (mExternalStoragePermission)
                 {
                     Java.IO.File dir = new Java.IO.File(Utils.GetResumeDirectory());
@@ -71,9 +71,9 @@ namespace docxresumecreator.Activities
                 else
                 {
                     CheckSelfPermissionExternalStorage();
+                    return;
                 }
-                // The directory is listed even without permission; that call can throw if it is
-                // unreadable or was never created.
+                // Listed only with permission, once the directory exists.
                 String[] resFiles = Directory.GetFiles(Utils.GetResumeDirectory(), Constant.DOCX_EX);
                 foreach (string str in resFiles)
                 {
@@ -87,8 +87,8 @@ namespace docxresumecreator.Activities
                     }
                 }
 
-                // The permission check comes after the duplicate check, so a taken name is still
-                // flagged without permission, but no result is returned.
+                // A tap without permission has already ended above, so this check only guards the
+                // result.
                 if (!mExternalStoragePermission)
                 {
                     return;
@@ -126,14 +126,13 @@ namespace docxresumecreator.Activities
         }
 
         /// <summary>
-        /// The answer to RequestPermissions is delivered to OnRequestPermissionsResult, which this
-        /// class does not override; the flag is set to true in OnActivityResult, and the next Ok
-        /// tap also checks again.
+        /// The answer to RequestPermissions sets the flag when the first permission is granted; a
+        /// refusal leaves it false, and the next Ok tap checks again.
         /// </summary>
-        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent intentIn)
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            base.OnActivityResult(requestCode, resultCode, intentIn);
-            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && ((int)resultCode) == -1)
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && grantResults.Length != 0 && ((int)grantResults[0]) == 0)
             {
                 mExternalStoragePermission = true;
             }

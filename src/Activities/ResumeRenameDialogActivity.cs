@@ -59,7 +59,7 @@ namespace docxresumecreator.Activities
                     return;
                 }
                 // Creating the directory needs storage access; without it the permission request
-                // is made again and the tap ends with no result.
+                // is made again and the tap ends with no result, before the directory is listed.
                 if (mExternalStoragePermission)
                 {
                     Java.IO.File dir = new Java.IO.File(Utils.GetResumeDirectory());
@@ -71,9 +71,9 @@ namespace docxresumecreator.Activities
                 else
                 {
                     CheckSelfPermissionExternalStorage();
+                    return;
                 }
-                // Lists the directory before the permission check below; this can throw if the
-                // directory cannot be read.
+                // Listed only with access, once the directory exists.
                 String[] resFiles = Directory.GetFiles(Utils.GetResumeDirectory(), Constant.DOCX_EX);
                 foreach (string str in resFiles)
                 {
@@ -87,8 +87,8 @@ namespace docxresumecreator.Activities
                     }
                 }
 
-                // Done after the duplicate check, so the name still gets validated even though
-                // nothing is returned without access.
+                // A tap without access has already ended above, so this check only guards the
+                // result.
                 if (!mExternalStoragePermission)
                 {
                     return;
@@ -126,14 +126,13 @@ namespace docxresumecreator.Activities
         }
 
         /// <summary>
-        /// The answer to RequestPermissions is delivered to OnRequestPermissionsResult, which this
-        /// class does not override; the flag is set to true in OnActivityResult, and the next Ok
-        /// tap also checks again.
+        /// The answer to RequestPermissions sets the flag when the first permission is granted; a
+        /// refusal leaves it false, and the next Ok tap checks again.
         /// </summary>
-        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent intentIn)
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            base.OnActivityResult(requestCode, resultCode, intentIn);
-            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && ((int)resultCode) == -1)
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && grantResults.Length != 0 && ((int)grantResults[0]) == 0)
             {
                 mExternalStoragePermission = true;
             }

@@ -166,7 +166,10 @@ namespace docxresumecreator.Activities
                     var sources = new MemoryStream();
                     // The asset is copied into a seekable in-memory stream so the generator can
                     // edit the package in place before it is written out.
-                    Assets.Open(mTemplateName).CopyTo(sources);
+                    using (var template = Assets.Open(mTemplateName))
+                    {
+                        template.CopyTo(sources);
+                    }
 
                     mDocxGenerationService.GenerateDocxResume(sources, toProfileModel, mTemplateCustom2, GetResumeText(), mTemplateName, this);
 
@@ -189,7 +192,10 @@ namespace docxresumecreator.Activities
                     if (isGenerateCoverLetter)
                     {
                         var coverLetter = new MemoryStream();
-                        Assets.Open(mCoverLetterName).CopyTo(coverLetter);
+                        using (var coverLetterTemplate = Assets.Open(mCoverLetterName))
+                        {
+                            coverLetterTemplate.CopyTo(coverLetter);
+                        }
 
                         mDocxGenerationService.GenerateCoverLetter(coverLetter, toProfileModel.ContactInfo, toProfileModel.CoverLetter);
 
@@ -208,14 +214,15 @@ namespace docxresumecreator.Activities
                     }
                 }).ContinueWith(result =>
                 {
-                    // A failure anywhere in generation is only logged; the résumé list still opens
-                    // and the progress dialog is still dismissed, so the user is never left on a
-                    // blocked screen.
+                    // A failure anywhere in generation is logged and shown in a toast; the résumé
+                    // list still opens, with whatever was written, and the progress dialog is still
+                    // dismissed, so the user is never left on a blocked screen.
                     RunOnUiThread(() =>
                     {
                         if (result.IsFaulted)
                         {
                             Android.Util.Log.Info("Error.", "Exception.Message = {0}", result.Exception.Message);
+                            Toast.MakeText(this, Resource.String.resume_generation_failed_text, ToastLength.Short).Show();
                         }
 
                         StartActivity(new Android.Content.Intent(this, typeof(ResumeActivity)));

@@ -96,25 +96,28 @@ namespace docxresumecreator.Activities
             mAdView.Resume();
 
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
-            // The default sections are requeried on every resume, so section changes the user made
-            // here are lost each time the screen returns.
-            var dialog = DialogService.CreateAlertDialog(this);
-            dialog.Show();
-            Task.Run(() =>
+            // The default sections are loaded on the first resume only, so the section changes the
+            // user made here are kept when the screen returns.
+            if (mAdapter.mList.Count == 0)
             {
-                // Receives the activity, presumably for resource access; it is used from the
-                // background task.
-                return mViewModel.QueryAllDefaultSections(this);
-            }).ContinueWith(list =>
-            {
-                RunOnUiThread(() =>
+                var dialog = DialogService.CreateAlertDialog(this);
+                dialog.Show();
+                Task.Run(() =>
                 {
+                    // Receives the activity, presumably for resource access; it is used from the
+                    // background task.
+                    return mViewModel.QueryAllDefaultSections(this);
+                }).ContinueWith(list =>
+                {
+                    RunOnUiThread(() =>
+                    {
 
-                    mAdapter.mList = list.Result;
-                    mAdapter.NotifyDataSetChanged();
-                    dialog.Dismiss();
+                        mAdapter.mList = list.Result;
+                        mAdapter.NotifyDataSetChanged();
+                        dialog.Dismiss();
+                    });
                 });
-            });
+            }
         }
 
         protected override void OnPause()

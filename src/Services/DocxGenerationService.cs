@@ -351,25 +351,28 @@ namespace docxresumecreator.Services
                 try
                 {
                     // Add profile image
-                    if (wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"))))
+                    if (!string.IsNullOrEmpty(profile.ProfileImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"))))
                     {
                         ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"));
-                        // The writer wraps the part stream and is flushed but not disposed. The
-                        // package writes the part out when the document is saved or closed.
-                        BinaryWriter writer = new BinaryWriter(imagePart.GetStream());
-                        // The profile stores images as base64 text. An empty, null or malformed
-                        // value throws here, and the catch below leaves the template image in
-                        // place.
-                        writer.Write(Convert.FromBase64String(profile.ProfileImage));
+                        // The profile stores images as base64 text. A profile without an image
+                        // keeps the template image; a malformed value throws here, before the part
+                        // is touched, and the catch below leaves the template image in place.
+                        byte[] image = Convert.FromBase64String(profile.ProfileImage);
+                        // The writer wraps the part stream, emptied first, and is flushed but not
+                        // disposed. The package writes the part out when the document is saved or
+                        // closed.
+                        BinaryWriter writer = new BinaryWriter(imagePart.GetStream(FileMode.Create));
+                        writer.Write(image);
                         writer.Flush();
                     }
 
                     // Add signature image
-                    if (wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"))))
+                    if (!string.IsNullOrEmpty(profile.SignatureImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"))))
                     {
                         ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"));
-                        BinaryWriter writer = new BinaryWriter(imagePart.GetStream());
-                        writer.Write(Convert.FromBase64String(profile.SignatureImage));
+                        byte[] image = Convert.FromBase64String(profile.SignatureImage);
+                        BinaryWriter writer = new BinaryWriter(imagePart.GetStream(FileMode.Create));
+                        writer.Write(image);
                         writer.Flush();
                     }
                 }
@@ -828,12 +831,17 @@ namespace docxresumecreator.Services
             }
 
             // In two-column templates the title sits in a table cell. The cell's parent is the
-            // row, and the row is removed as a whole.
+            // row, and the row is removed as a whole; a table left with no row goes too.
             if (parentXe.GetType() == typeof(TableCell))
             {
                 // Its for two column resume
                 // Remove the row, section title should be the single element in the row
-                parentXe.Parent.Parent.Remove();
+                var table = parentXe.Parent.Parent;
+                parentXe.Parent.Remove();
+                if (!table.Elements<TableRow>().Any())
+                {
+                    table.Remove();
+                }
             }
         }
 
@@ -1242,7 +1250,8 @@ namespace docxresumecreator.Services
                         // Clone the original row
                         var clonedRow = (TableRow)originalTableRow.CloneNode(true);
 
-                        foreach (var childControl in clonedRow.Descendants<SdtElement>())
+                        // Listed first, because each control is removed from the row below.
+                        foreach (var childControl in clonedRow.Descendants<SdtElement>().ToList())
                         {
                             // Find tag
                             if (childControl.SdtProperties.Elements<Tag>().Any())

@@ -60,7 +60,7 @@ namespace docxresumecreator.adapters
             viewHolder.mShareBtn.Click += delegate (object sender, EventArgs e)
             {
                 Intent intentShare = new Intent(Intent.ActionSend);
-                intentShare.SetType("plain/text");
+                intentShare.SetType("application/vnd.openxmlformats-officedocument.wordprocessingml.document");
                 // The file is exposed through FileProvider, since a raw file path cannot be passed
                 // to another app; the path must lie under a location the provider declares.
                 var resumeUri = FileProvider.GetUriForFile((mParent.Context), Constant.URI_PROVIDER, (new  File(mList[position].FilePath)));
@@ -113,7 +113,7 @@ namespace docxresumecreator.adapters
                     intent.SetAction(Intent.ActionView);
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     intent.AddFlags(ActivityFlags.GrantWriteUriPermission);
-                    intent.SetDataAndType(resumeUri, "application/msword");
+                    intent.SetDataAndType(resumeUri, "application/vnd.openxmlformats-officedocument.wordprocessingml.document");
 
                     if (intent.ResolveActivity(mParent.Context.PackageManager) != null)
                     {

@@ -52,7 +52,10 @@ namespace docxresumecreator.Tests
             return JsonConvert.DeserializeObject<List<SectionDisplayModel>>(json);
         }
 
-        private static WordprocessingDocument Generate(string template, ProfileModel profile, List<SectionDisplayModel> sections)
+        /// <summary>
+        /// Generates from the bundled template of that name, or from the given template stream.
+        /// </summary>
+        private static WordprocessingDocument Generate(string template, ProfileModel profile, List<SectionDisplayModel> sections, MemoryStream stream = null)
         {
             var resumeText = new Dictionary<ResumeText, string>
             {
@@ -62,14 +65,38 @@ namespace docxresumecreator.Tests
                 { ResumeText.MarkTxt, Ctx.GetString(Resource.String.mark) },
                 { ResumeText.TeamSizeTxt, Ctx.GetString(Resource.String.team_size) }
             };
-            var stream = new MemoryStream();
-            Ctx.Assets.Open(template).CopyTo(stream);
+            if (stream == null)
+            {
+                stream = new MemoryStream();
+                Ctx.Assets.Open(template).CopyTo(stream);
+            }
             new DocxGenerationService().GenerateDocxResume(stream, profile, sections.ToDictionary(s => s.Title), resumeText, template, Ctx);
             stream.Seek(0, SeekOrigin.Begin);
             return WordprocessingDocument.Open(stream, false);
         }
 
         private static string Text(WordprocessingDocument doc) => doc.MainDocumentPart.Document.Body.InnerText;
+
+        private static string Sdt(string tag, string content) => "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
+
+        private static string P(string inner) => "<w:p>" + inner + "</w:p>";
+
+        private static string R(string text) => "<w:r><w:t>" + text + "</w:t></w:r>";
+
+        private static string Table(params string[] rows) => "<w:tbl><w:tblPr/><w:tblGrid><w:gridCol/><w:gridCol/></w:tblGrid>" + string.Concat(rows) + "</w:tbl>";
+
+        private static string Row(params string[] cells) => "<w:tr>" + string.Concat(cells.Select(c => "<w:tc>" + c + "</w:tc>")) + "</w:tr>";
+
+        /// <summary>A template of its own, holding just this body.</summary>
+        private static MemoryStream Template(string body)
+        {
+            var stream = new MemoryStream();
+            using (var doc = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                doc.AddMainDocumentPart().Document = new Document("<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" + body + "</w:body></w:document>");
+            }
+            return stream;
+        }
 
         private static void AssertHasLines(string text, params string[] values)
         {
@@ -124,9 +151,30 @@ namespace docxresumecreator.Tests
                 }
                 Assert.Empty(doc.MainDocumentPart.Document.Descendants<SdtElement>());
 
-                // Photo rId4 and signature rId14: the part starts with the profile's image.
-                Assert.Equal(Photo, Image(doc, "rId4").Take(Photo.Length));
-                Assert.Equal(Signature, Image(doc, "rId14").Take(Signature.Length));
+                // Photo rId4 and signature rId14: the part holds just the profile's image, though
+                // the template's image is larger.
+                Assert.Equal(Photo, Image(doc, "rId4"));
+                Assert.Equal(Signature, Image(doc, "rId14"));
+            }
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("")]
+        public void ProfileWithoutPhotoKeepsTheTemplatePhotoAndGetsItsSignature(string photo)
+        {
+            var p = Sample();
+            p.ProfileImage = photo;
+            byte[] templatePhoto;
+            using (var asset = Ctx.Assets.Open("Modern green.docx"))
+            using (var template = WordprocessingDocument.Open(asset, false))
+            {
+                templatePhoto = Image(template, "rId4");
+            }
+            using (var doc = Generate("Modern green.docx", p, Sections()))
+            {
+                Assert.Equal(templatePhoto, Image(doc, "rId4"));
+                Assert.Equal(Signature, Image(doc, "rId14"));
             }
         }
 
@@ -154,6 +202,36 @@ namespace docxresumecreator.Tests
                 var blips = doc.MainDocumentPart.Document.Descendants<Blip>().Select(b => b.Embed.Value).ToList();
                 Assert.DoesNotContain(icon, blips);
                 Assert.Equal(10, blips.Count);
+            }
+        }
+
+        [Fact]
+        public void HiddenTitleInATableCellTakesItsRowAndALoneRowItsTable()
+        {
+            var sections = Sections();
+            sections.Single(s => s.Title == SectionTitle.WorkExpTitle).IsVisible = false;
+            sections.Single(s => s.Title == SectionTitle.SkillTitle).IsVisible = false;
+            var layout = Table(Row(P(R("left 1")), Sdt("WorkExpTitle", P(R("Work")))), Row(P(R("left 2")), Sdt("ProjectTitle", P(R("Projects")))));
+            var header = Table(Row(P(R("icon")), Sdt("SkillTitle", P(R("Skills")))));
+            using (var doc = Generate("Two columns.docx", Sample(), sections, Template(layout + header + P(""))))
+            {
+                var table = doc.MainDocumentPart.Document.Body.Elements<Table>().Single();
+                Assert.Equal("left 2" + sections.Single(s => s.Title == SectionTitle.ProjectTitle).SectionName, table.InnerText);
+            }
+        }
+
+        [Fact]
+        public void CustomSectionTableRowGetsEveryControlFilled()
+        {
+            var p = Sample();
+            var row = Row(P(Sdt("CustomItem", R("Item")) + R(" - ") + Sdt("CustomItemDesc", R("Item desc"))));
+            var body = Sdt("CustomSectionList", Sdt("CustomSection", P(Sdt("CustomSectionName", R("Section name"))) + Table(row))) + P("");
+            using (var doc = Generate("Custom table.docx", p, Sections(), Template(body)))
+            {
+                var custom = p.SectionList.Single(s => s.Name == "Volunteer work");
+                var rows = doc.MainDocumentPart.Document.Body.Descendants<TableRow>().Select(r => r.InnerText);
+                Assert.Equal(custom.EntryList.Select(e => e.Title + " - " + e.Details), rows);
+                Assert.Empty(doc.MainDocumentPart.Document.Descendants<SdtElement>());
             }
         }
 

@@ -112,6 +112,22 @@ namespace docxresumecreator.Tests
         }
 
         [Fact]
+        public void SectionTicksStayWhenComingBackFromTheTemplates()
+        {
+            AddProfile("Creation ticks", true);
+            using (var phone = TestSetup.Home("create-ticks"))
+            {
+                var list = phone.Run("tap profile_btn");
+                phone.Run("tap id_create_cv_btn " + Row(list, "id_profile_name", "Creation ticks"));
+                Assert.Contains("CheckBox #isVisibleChkBx [ ]", phone.Run("check isVisibleChkBx 3"));
+                phone.Run("tap save_and_move");
+                var sections = phone.Run("back");
+                Assert.StartsWith("activity: TemplateCustomActivity", sections);
+                Assert.Single(Regex.Matches(sections, "CheckBox #isVisibleChkBx \\[ \\]"));
+            }
+        }
+
+        [Fact]
         public void ProfileWithoutContactDetailsIsRefusedWithTheAlert()
         {
             AddProfile("Bare creation", false);

@@ -1,7 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Android.Content;
+using Android.StandIn;
 using Device;
+using docxresumecreator.Activities;
 using docxresumecreator.Utilities;
 using Xunit;
 
@@ -68,7 +72,7 @@ namespace docxresumecreator.Tests
             {
                 var screen = phone.Run("tap resume_item_view_item_layout 0");
                 Assert.Contains("intent to " + Word + ": action=android.intent.action.VIEW data=" + Uri, screen);
-                Assert.Matches("data=content://.*/Open%20me\\.docx type=application/msword flags=GrantReadUriPermission", screen);
+                Assert.Matches("data=content://.*/Open%20me\\.docx type=application/vnd.openxmlformats-officedocument.wordprocessingml.document flags=GrantReadUriPermission", screen);
             }
         }
 
@@ -116,6 +120,40 @@ namespace docxresumecreator.Tests
                 Assert.Equal(expected.Split(','), Files());
                 Assert.Equal(Files().Reverse(), Names(list));
                 Assert.Equal(3000, new FileInfo(Path.Combine(Utils.GetResumeDirectory(), "Copy.docx")).Length);
+            }
+        }
+
+        [Theory]
+        [InlineData("resume_item_view_download_all_resume_button", "resumeCloneActivity_resumeName", "resumeCloneActivity_btnOk")]
+        [InlineData("resume_item_view_rename_button", "activity_resume_rename_name_edit", "activity_resume_rename_btn_ok")]
+        public void CloneOrRenameThatFailsKeepsTheListAndClosesTheWait(string button, string field, string ok)
+        {
+            using (var phone = AtList("files-fail-" + button, new[] { "Original", "Other" }))
+            {
+                phone.Run("tap " + button + " 1");
+                phone.Run("type " + field + " 2024/Copy");
+                var list = phone.Run("tap " + ok);
+                Assert.StartsWith("activity: ResumeActivity", list);
+                Assert.DoesNotContain("crash", list);
+                Assert.DoesNotContain("Please wait", list);
+                Assert.Equal(new[] { "Other.docx", "Original.docx" }, Names(list));
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(ResumeCloneDialogActivity), "CLONE_FILE_NAME", "resumeCloneActivity_btnOk")]
+        [InlineData(typeof(ResumeRenameDialogActivity), "RENAME_FILE_NAME", "activity_resume_rename_btn_ok")]
+        public void CloneAndRenameDialogsTakeTheGrantOnAFreshInstall(Type dialog, string extra, string ok)
+        {
+            using (var phone = TestSetup.Home("files-fresh-" + dialog.Name))
+            {
+                Assert.False(Directory.Exists(Utils.GetResumeDirectory()));
+                Host.Post(() => Host.Top.StartActivityForResult(new Intent(Host.Top, dialog).PutExtra(extra, "CV.docx"), 45));
+                Assert.Contains("permissions asked", phone.Run("show"));
+                var home = phone.Run("tap " + ok);
+                Assert.StartsWith("activity: MainActivity", home);
+                Assert.DoesNotContain("crash", home);
+                Assert.True(Directory.Exists(Utils.GetResumeDirectory()));
             }
         }
 
