@@ -207,7 +207,8 @@ namespace docxresumecreator.Activities
                     dialog.Show();
 
                     // Storage work runs off the UI thread while the progress dialog is shown; the
-                    // continuation goes back to the UI thread to navigate and close the dialog.
+                    // continuation goes back to the UI thread to navigate (unless the save faulted)
+                    // and close the dialog.
                     Task.Run(() =>
                     {
                         mViewModel.DeleteEntries(mAdapter.mDeleteList);
@@ -222,7 +223,10 @@ namespace docxresumecreator.Activities
                     {
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
 
@@ -289,9 +293,10 @@ namespace docxresumecreator.Activities
             mAdView.Resume();
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // Reload only on a normal resume; returning from the save or delete dialog keeps the
-            // unsaved in-memory list.
-            if (mRequestCode != Constant.ACHIEVEMENT_ACTIVITY_SAVE_REQUEST_CODE &&
+            // Reload only on a normal resume without unsaved edits; returning from the save or
+            // delete dialog keeps the unsaved in-memory list.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.ACHIEVEMENT_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.ACHIEVEMENT_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

@@ -175,12 +175,15 @@ namespace docxresumecreator.Activities
                     dialog.Show();
                     // The dialog stays up until the save finishes. Only then does navigation run,
                     // on the UI thread, because views and activities can only be touched there.
-                    // The continuation runs whether or not the save faulted.
+                    // A faulted save stays on the screen with the edits.
                     Task.Run(() => mViewModel.InsertOrReplace(mProfile)).ContinueWith((Task t) =>
                     {
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });

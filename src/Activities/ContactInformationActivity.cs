@@ -183,12 +183,15 @@ namespace docxresumecreator.Activities
                     var dialog = DialogService.CreateAlertDialog(this);
                     dialog.Show();
                     // Navigation waits until InsertOrReplace has finished, so the next screen
-                    // never reads data that has not been saved yet.
+                    // never reads data that has not been saved yet; a failed save stays here.
                     Task.Run(() => mViewModel.InsertOrReplace(mContact)).ContinueWith((Task t) =>
                     {
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });

@@ -290,7 +290,7 @@ namespace docxresumecreator.Activities
 					dialog.Show();
 
 					// The save runs off the UI thread. Navigation waits in the continuation, so
-					// the record is written before the next screen opens.
+					// the record is written before the next screen opens; a failed save stays here.
 					Task.Run(() =>
 					{
 						mViewModel.InsertOrReplace(mCoverLetter);
@@ -300,7 +300,10 @@ namespace docxresumecreator.Activities
 						// go back to the UI thread.
 						this.RunOnUiThread(() =>
 						{
-							OnOptionsItemSelectedEx(optionId);
+							if (!t.IsFaulted)
+							{
+								OnOptionsItemSelectedEx(optionId);
+							}
 							dialog.Dismiss();
 						});
 					});
@@ -346,11 +349,14 @@ namespace docxresumecreator.Activities
 					{
 						this.RunOnUiThread(() =>
 						{
-							var intentTemplateCustom =
-								new Intent(this, typeof(TemplateCustomActivity));
-							intentTemplateCustom
-								.PutExtra(Constant.PROFILE_ID, mProfileId);
-							this.StartActivity(intentTemplateCustom);
+							if (!t.IsFaulted)
+							{
+								var intentTemplateCustom =
+									new Intent(this, typeof(TemplateCustomActivity));
+								intentTemplateCustom
+									.PutExtra(Constant.PROFILE_ID, mProfileId);
+								this.StartActivity(intentTemplateCustom);
+							}
 							dialog.Dismiss();
 						});
 					});

@@ -221,7 +221,7 @@ namespace docxresumecreator.Activities
 					var dialog = DialogService.CreateAlertDialog(this);
 					dialog.Show();
 					// Navigation waits in the continuation until InsertOrReplace has finished, and
-					// runs on the UI thread.
+					// runs on the UI thread; a failed save stays here with the edits.
 					Task.Run(() =>
 					{
 						mViewModel.InsertOrReplace(mProfile);
@@ -229,7 +229,10 @@ namespace docxresumecreator.Activities
 					{
 						this.RunOnUiThread(() =>
 						{
-							OnOptionsItemSelectedEx(optionId);
+							if (!t.IsFaulted)
+							{
+								OnOptionsItemSelectedEx(optionId);
+							}
 							dialog.Dismiss();
 						});
 					});

@@ -209,10 +209,14 @@ namespace docxresumecreator.Activities
                     }).ContinueWith(t =>
                     {
                         // The continuation has no scheduler, so it runs off the UI thread; the
-                        // dialog and navigation must go through RunOnUiThread.
+                        // dialog and navigation must go through RunOnUiThread. A faulted save stays
+                        // on the screen with the edits still marked.
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -277,9 +281,9 @@ namespace docxresumecreator.Activities
             base.OnResume();
             mAdView.Resume();
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
-            // Reloading here after a save or delete dialog would overwrite the list in the
-            // adapter, so it only happens on a fresh entry or after other screens.
-            if (mRequestCode != Constant.EDUCATION_ACTIVITY_SAVE_REQUEST_CODE
+            // Reloading here after a save or delete dialog, or with unsaved edits, would overwrite
+            // the list in the adapter, so it only happens on a fresh entry or after other screens.
+            if (!mAdapter.IsDataChange && mRequestCode != Constant.EDUCATION_ACTIVITY_SAVE_REQUEST_CODE
                 && mRequestCode != Constant.EDUCATION_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 //https://forums.xamarin.com/discussion/8139/how-to-update-ui-from-task-c-sharp

@@ -241,9 +241,12 @@ namespace docxresumecreator.Activities
                     {
                         RunOnUiThread(() =>
                         {
-                            // Navigates whether or not the save faulted, because the continuation
-                            // does not check t.IsFaulted.
-                            OnOptionsItemSelectedEx(optionId);
+                            // Navigates only if the save did not fault; otherwise the screen stays
+                            // with the edits still marked.
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -306,9 +309,10 @@ namespace docxresumecreator.Activities
             // Applies the stored keep-screen-on preference each time the screen becomes visible.
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // Reloads from the database only on a normal resume; after the save or delete dialog
-            // the unsaved in-memory edits would otherwise be overwritten.
-            if (mRequestCode != Constant.INTEREST_ACTIVITY_SAVE_REQUEST_CODE &&
+            // Reloads from the database only on a normal resume without unsaved edits; after the
+            // save or delete dialog the unsaved in-memory edits would otherwise be overwritten.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.INTEREST_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.INTEREST_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

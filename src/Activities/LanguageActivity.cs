@@ -230,9 +230,12 @@ namespace docxresumecreator.Activities
                     {
                         RunOnUiThread(() =>
                         {
-                            // Runs even if the background save threw, since the task result is not
-                            // inspected.
-                            OnOptionsItemSelectedEx(optionId);
+                            // If the background save threw, the screen stays with the edits still
+                            // marked.
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -293,8 +296,10 @@ namespace docxresumecreator.Activities
 
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // Skips the reload after the save or delete dialog so that in-memory edits are kept.
-            if (mRequestCode != Constant.LANGUAGE_ACTIVITY_SAVE_REQUEST_CODE &&
+            // Skips the reload after the save or delete dialog, and while there are unsaved edits,
+            // so that in-memory edits are kept.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.LANGUAGE_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.LANGUAGE_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

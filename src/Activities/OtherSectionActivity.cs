@@ -31,10 +31,15 @@ namespace docxresumecreator.Activities
         private LinearLayoutManager mLinearLayoutManager;
         private SectionViewModel mViewModel;
         private OtherSectionAdapter mAdapter;
+        /// <summary>
+        /// The request code of the last result until OnPause resets it; OnResume leaves the reload
+        /// to OnActivityResult after its own dialogs.
+        /// </summary>
+        private int mRequestCode = Constant.DEFAULT_REQUEST_CODE;
 
         /// <summary>
         /// The section list is loaded in OnResume, not here, so it is refreshed every time the
-        /// screen comes back into view.
+        /// screen comes back into view from another screen.
         /// </summary>
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -111,6 +116,7 @@ namespace docxresumecreator.Activities
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent intentIn)
         {
             base.OnActivityResult(requestCode, resultCode, intentIn);
+            mRequestCode = requestCode;
 
             // A result code of -1 is Result.Ok; a cancelled dialog leaves the list unchanged.
             if (requestCode == Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE && ((int)resultCode) == -1)
@@ -189,29 +195,33 @@ namespace docxresumecreator.Activities
             // Reapplies the keep-screen-on setting each time the screen resumes, so a change made
             // elsewhere takes effect here.
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
-            // Each resume shows its own progress dialog and starts its own reload; the reload in
-            // OnActivityResult can run at the same time.
-            AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
-            dialog.Show();
-            Task.Run(() =>
+            // Each resume shows its own progress dialog and starts its own reload, except right
+            // after the creation or delete dialog, whose result reloads in OnActivityResult.
+            if (mRequestCode != Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE &&
+                mRequestCode != Constant.OTHER_SECTION_ACTIVITY_DELETE_REQUEST_CODE)
             {
-                return mViewModel.QueryOtherSections(mProfileId, new List<string>()
+                AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
+                dialog.Show();
+                Task.Run(() =>
                 {
-                    Resources.GetString(Resource.String.phSkill),
-                    Resources.GetString(Resource.String.Achievement),
-                    Resources.GetString(Resource.String.section_languages),
-                    Resources.GetString(Resource.String.section_interests)
-                });
-            }).ContinueWith(list =>
-            {
-                RunOnUiThread(() =>
+                    return mViewModel.QueryOtherSections(mProfileId, new List<string>()
+                    {
+                        Resources.GetString(Resource.String.phSkill),
+                        Resources.GetString(Resource.String.Achievement),
+                        Resources.GetString(Resource.String.section_languages),
+                        Resources.GetString(Resource.String.section_interests)
+                    });
+                }).ContinueWith(list =>
                 {
-                    mAdapter.mList = list.Result;
-                    mAdapter.NotifyDataSetChanged();
+                    RunOnUiThread(() =>
+                    {
+                        mAdapter.mList = list.Result;
+                        mAdapter.NotifyDataSetChanged();
 
-                    dialog.Dismiss();
+                        dialog.Dismiss();
+                    });
                 });
-            });
+            }
         }
 
         protected override void OnPause()
@@ -219,6 +229,7 @@ namespace docxresumecreator.Activities
             base.OnPause();
             // Pauses the ad view together with the activity.
             mAdView.Pause();
+            mRequestCode = Constant.DEFAULT_REQUEST_CODE;
         }
 
         protected override void OnDestroy()

@@ -174,7 +174,7 @@ namespace docxresumecreator.Activities
                     dialog.Show();
                     // Deletes run before the insert-or-replace so removed entries are gone before
                     // the section and its children are written back. IsDataChange is cleared only
-                    // after both calls, on the worker thread.
+                    // after both calls, on the worker thread; a faulted save stays on the screen.
                     Task.Run(() =>
                     {
                         mViewModel.DeleteEntries(mAdapter.mDeleteList);
@@ -187,7 +187,10 @@ namespace docxresumecreator.Activities
                         {
                             // Running OnBackPressed after IsDataChange is false lets the base back
                             // navigation run instead of reopening the prompt.
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -227,10 +230,10 @@ namespace docxresumecreator.Activities
             base.OnResume();
             mAdView.Resume();
 
-            // The reload runs only on a normal resume, not on the one right after the save prompt
-            // or delete confirmation returns. Reloading then would replace mList with the stored
-            // entries and drop pending changes.
-            if (mRequestCode != OTHER_SECTION_ITEM_ACTIVITY_SAVE_REQUEST_CODE
+            // The reload runs only on a normal resume without unsaved edits, not on the one right
+            // after the save prompt or delete confirmation returns. Reloading then would replace
+            // mList with the stored entries and drop pending changes.
+            if (!mAdapter.IsDataChange && mRequestCode != OTHER_SECTION_ITEM_ACTIVITY_SAVE_REQUEST_CODE
                 && mRequestCode != OTHER_SECTION_ITEM_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 SetFlagKeepScreenToApp(this, GetFlagKeepScreen(this));
@@ -247,16 +250,11 @@ namespace docxresumecreator.Activities
                     {
                         mSectionModel = section.Result;
 
+                        // The handler is removed while the loaded name is set, so filling the field
+                        // does not mark the data as changed, and attached once again afterwards.
+                        mOtherSectionNameEd.AfterTextChanged -= OtherSectionNameEd_AfterTextChanged;
                         mOtherSectionNameEd.Text = mSectionModel.Name;
-                        // This handler is attached on every reload, so each normal resume adds
-                        // another subscription. The handler also fires when Text is set just
-                        // above, because subscription happens afterwards only on the first load;
-                        // on later loads that assignment marks the data as changed.
-                        mOtherSectionNameEd.AfterTextChanged += (a, b) =>
-                        {
-                            mSectionModel.Name = mOtherSectionNameEd.Text;
-                            mAdapter.IsDataChange = true;
-                        };
+                        mOtherSectionNameEd.AfterTextChanged += OtherSectionNameEd_AfterTextChanged;
                         // An empty or null entry list leaves mList and mDeleteList as they were,
                         // so entries from an earlier load stay in the adapter.
                         if (mSectionModel.EntryList != null &&
@@ -275,6 +273,12 @@ namespace docxresumecreator.Activities
 
                 
             }
+        }
+
+        private void OtherSectionNameEd_AfterTextChanged(object sender, AfterTextChangedEventArgs e)
+        {
+            mSectionModel.Name = mOtherSectionNameEd.Text;
+            mAdapter.IsDataChange = true;
         }
 
         protected override void OnPause()

@@ -220,6 +220,10 @@ namespace docxresumecreator.Activities
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
+            // Stored like an activity result, so the OnResume that follows the permission dialog
+            // keeps the photo in the view.
+            mRequestCode = requestCode;
+
             if (requestCode == Constants.Constant.CAMERA_PERMISSION_ACTIVITY_REQUEST_CODE && grantResults.Length > 0)
             {
                 // Only the first result, the camera, is checked. This relies on the order of the
@@ -369,10 +373,14 @@ namespace docxresumecreator.Activities
                         IsDataChange = false;
                     }).ContinueWith(t =>
                     {
+                        // A faulted save stays on the screen with the changes still marked.
                         RunOnUiThread(() =>
                         {
                             dialog.Dismiss();
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                         });
                     });
                 }
@@ -472,9 +480,11 @@ namespace docxresumecreator.Activities
 
             AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
             // The full reload from storage runs only when resuming from somewhere else, such as
-            // first launch or another screen. After the save prompt, gallery, camera, permission
-            // or crop, a reload would overwrite the photo in the view before it is saved.
-            if (Constants.Constant.PHOTO_SIGNATURE_ACTIVITY_SAVE_REQUEST_CODE != mRequestCode &&
+            // first launch or another screen, without unsaved changes. After the save prompt,
+            // gallery, camera, permission or crop, a reload would overwrite the photo in the view
+            // before it is saved.
+            if (!IsDataChange &&
+                Constants.Constant.PHOTO_SIGNATURE_ACTIVITY_SAVE_REQUEST_CODE != mRequestCode &&
                 mRequestCode != Constants.Constant.PHOTO_SIGNATURE_GALLERY_ACTIVITY_SELECTION_REQUEST_CODE &&
                 mRequestCode != Constants.Constant.PHOTO_SIGNATURE_CAMERA_ACTIVITY_SELECTION_REQUEST_CODE &&
                 mRequestCode != Constants.Constant.CAMERA_PERMISSION_ACTIVITY_REQUEST_CODE &&

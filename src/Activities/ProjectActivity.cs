@@ -205,7 +205,7 @@ namespace docxresumecreator.Activities
                     dialog.Show();
 
                     // Deletes run before insert-or-replace, and the flag is cleared only after
-                    // both. The action continues in ContinueWith even if the task failed.
+                    // both. A failed save stays on the screen with the edits still marked.
                     Task.Run(() =>
                     {
                         mViewModel.Deletes(mAdapter.mDeleteList);
@@ -218,7 +218,10 @@ namespace docxresumecreator.Activities
                             // because the continuation runs on a pool thread.
                             RunOnUiThread(() =>
                             {
-                                OnOptionsItemSelectedEx(optionId);
+                                if (!t.IsFaulted)
+                                {
+                                    OnOptionsItemSelectedEx(optionId);
+                                }
                                 dialog.Dismiss();
                             });
                         });
@@ -282,8 +285,8 @@ namespace docxresumecreator.Activities
 
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // The cases would get out after come back from the other activity
-            if (mRequestCode != Constant.PROJECT_ACTIVITY_SAVE_REQUEST_CODE && mRequestCode != Constant.PROJECT_ACTIVITY_DELETE_REQUEST_CODE)
+            // The cases would get out after come back from the other activity, or with unsaved edits
+            if (!mAdapter.IsDataChange && mRequestCode != Constant.PROJECT_ACTIVITY_SAVE_REQUEST_CODE && mRequestCode != Constant.PROJECT_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
                 dialog.Show();

@@ -236,11 +236,14 @@ namespace docxresumecreator.Activities
 
                     }).ContinueWith((t) =>
                     {
-                        // The continuation runs even if the save faulted, so the navigation and
-                        // the dismissal of the progress dialog always happen.
+                        // A faulted save stays on the screen with the edits still marked; the
+                        // progress dialog is dismissed either way.
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -276,9 +279,10 @@ namespace docxresumecreator.Activities
             mAdView.Resume();
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // The list is reloaded from the database only on a fresh resume, not when coming back
-            // from the save or delete dialogs.
-            if (mRequestCode != Constant.REFERENCE_ACTIVITY_SAVE_REQUEST_CODE &&
+            // The list is reloaded from the database only on a fresh resume without unsaved edits,
+            // not when coming back from the save or delete dialogs.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.REFERENCE_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.REFERENCE_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

@@ -69,13 +69,16 @@ namespace docxresumecreator.Activities
 
                     }).ContinueWith((profileRtn) =>
                     {
-                        // Ok is returned even if the database work faulted, because the
-                        // continuation does not check the task's state.
+                        // Ok is returned only if the database work did not fault; otherwise the
+                        // dialog stays open with the drawing.
                         RunOnUiThread(() =>
                         {
-                            SetResult(Result.Ok, return_intent);
+                            if (!profileRtn.IsFaulted)
+                            {
+                                SetResult(Result.Ok, return_intent);
 
-                            Finish();
+                                Finish();
+                            }
 
                             dialog.Dismiss();
                         });

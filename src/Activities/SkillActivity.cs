@@ -231,11 +231,14 @@ namespace docxresumecreator.Activities
 
                     }).ContinueWith((t) =>
                     {
-                        // The continuation runs whether or not the save faulted, so the navigation
-                        // and the dismissal always happen.
+                        // A faulted save stays on the screen with the edits still marked; the
+                        // dialog is dismissed either way.
                         RunOnUiThread(() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         });
                     });
@@ -269,9 +272,10 @@ namespace docxresumecreator.Activities
             mAdView.Resume();
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // The reload is skipped right after the save or delete dialogs return, so pending
-            // edits are not replaced.
-            if (mRequestCode != Constant.SKILL_ACTIVITY_SAVE_REQUEST_CODE &&
+            // The reload is skipped right after the save or delete dialogs return, and while there
+            // are unsaved edits, so pending edits are not replaced.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.SKILL_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.SKILL_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

@@ -227,9 +227,13 @@ namespace docxresumecreator.Activities
                         mAdapter.IsDataChange = false;
                     }).ContinueWith(t =>
                     {
+                        // A faulted save stays on the screen with the edits still marked.
                         RunOnUiThread((() =>
                         {
-                            OnOptionsItemSelectedEx(optionId);
+                            if (!t.IsFaulted)
+                            {
+                                OnOptionsItemSelectedEx(optionId);
+                            }
                             dialog.Dismiss();
                         }));
                     });
@@ -302,9 +306,10 @@ namespace docxresumecreator.Activities
 
             FlagKeepScreen.SetFlagKeepScreenToApp(this, FlagKeepScreen.GetFlagKeepScreen(this));
 
-            // Skips reloading after a save or delete result, so in-memory edits such as a pending
-            // deletion are not overwritten by stored data.
-            if (mRequestCode != Constant.WORK_EXP_ACTIVITY_SAVE_REQUEST_CODE &&
+            // Skips reloading after a save or delete result, and while there are unsaved edits, so
+            // in-memory edits such as a pending deletion are not overwritten by stored data.
+            if (!mAdapter.IsDataChange &&
+                mRequestCode != Constant.WORK_EXP_ACTIVITY_SAVE_REQUEST_CODE &&
                 mRequestCode != Constant.WORK_EXP_ACTIVITY_DELETE_REQUEST_CODE)
             {
                 var dialog = DialogService.CreateAlertDialog(this);

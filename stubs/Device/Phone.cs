@@ -104,6 +104,9 @@ namespace Device
                 case "back":
                     Host.Back();
                     return null;
+                case "recents":
+                    Host.Recents();
+                    return null;
                 case "item":
                     if (rest.Length != 1 || !int.TryParse(rest[0], out int n))
                     {

@@ -177,6 +177,43 @@ namespace docxresumecreator.Tests
             Assert.Equal("Dear Acme", Letter(id).AddressTo);
         }
 
+        /// <summary>A save that fails on storage stays on the screen with the edits, still asking on leaving.</summary>
+        [Theory]
+        [InlineData("ContactInformation", "FullNameEd", "ContactInformation Fullname")]
+        [InlineData("CareerObjective", "careerObjectivesEd", "Profile CareerObjectives")]
+        [InlineData("Declaration", "declaration_ed", "Profile Declaration")]
+        [InlineData("CoverLetter", "coverletter_addressto_ed", "CoverLetter AddressTo")]
+        public void FailedSaveStaysWithTheEdits(string section, string field, string column)
+        {
+            TestSetup.FailOnFullDisk(column.Split(' ')[0], column.Split(' ')[1]);
+            using var phone = TestSetup.Home("full" + section);
+            NewProfile(phone, "Full" + section);
+            var screen = phone.Run($"tap Section{section}Id").Split('\n')[0];
+            phone.Run($"type {field} Full disk");
+            Assert.Contains("YesNoCancelDialogActivity", phone.Run("menu home"));
+            var stayed = phone.Run("tap button_yes");
+            Assert.StartsWith(screen, stayed);
+            Assert.Contains($"#{field} \"Full disk\"", stayed);
+            Assert.Contains("YesNoCancelDialogActivity", phone.Run("menu home"));
+        }
+
+        [Fact]
+        public void CreateResumeAfterAFailedLetterSaveStaysOnTheLetter()
+        {
+            TestSetup.FailOnFullDisk("CoverLetter", "AddressTo");
+            using var phone = TestSetup.Home("fullcreate");
+            NewProfile(phone, "FullCreate");
+            phone.Run("tap SectionContactInformationId");
+            FillContact(phone, "555-0100");
+            phone.Run("menu home");
+            phone.Run("tap button_yes");
+            phone.Run("tap SectionCoverLetterId");
+            phone.Run("type coverletter_addressto_ed Full disk");
+            Assert.Contains("YesNoCancelDialogActivity", phone.Run("tap coverletter_create_resumme_btn"));
+            Assert.StartsWith("activity: CoverLetterActivity", phone.Run("tap button_yes"));
+            Assert.Contains("#coverletter_addressto_ed \"Full disk\"", phone.Screen);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

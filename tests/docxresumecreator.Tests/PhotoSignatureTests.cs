@@ -185,6 +185,38 @@ namespace docxresumecreator.Tests
             }
         }
 
+        /// <summary>
+        /// A picked photo outlasts leaving the app and coming back; a signature or photo save that
+        /// fails on storage stays where it was, with the drawing or the photo.
+        /// </summary>
+        [Fact]
+        public void PhotoOutlastsLeavingTheAppAndFailedSavesStay()
+        {
+            using (var phone = OpenScreen("Full disk", out var name))
+            {
+                phone.Run("tap photo_signature_select_in_gallery_button");
+                var picture = Picture("kept.jpg", SKColors.Red, SKEncodedImageFormat.Jpeg);
+                phone.Run("pick " + picture);
+                phone.Run("pick " + picture);
+                Assert.Contains("photo_signature_photo_card_iv image=bitmap 180x180", phone.Run("recents"));
+
+                TestSetup.FailOnFullDisk("Profile", "ProfileName");
+                phone.Run("tap photo_signature_add_signature_button");
+                phone.Run("draw signatureView 10,10 50,40 90,15");
+                Assert.StartsWith("activity: SignatureDialogActivity", phone.Run("tap saveButton"));
+                Assert.Contains("SignaturePadView #signatureView", phone.Screen);
+                Assert.DoesNotContain("blank", phone.Screen);
+                phone.Run("tap cancelButton");
+
+                phone.Run("back");
+                var stayed = phone.Run("tap button_yes");
+                Assert.StartsWith("activity: PhotoSignatureActivity", stayed);
+                Assert.Contains("photo_signature_photo_card_iv image=bitmap 180x180", stayed);
+                Assert.Contains("Button #button_yes", phone.Run("back"));
+                Assert.Equal(string.Empty, Stored(name).SignatureImage ?? string.Empty);
+            }
+        }
+
         [Fact]
         public void ResumeMadeAfterwardsCarriesTheNewPhotoAndSignature()
         {

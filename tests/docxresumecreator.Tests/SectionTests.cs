@@ -182,6 +182,96 @@ namespace docxresumecreator.Tests
             }
         }
 
+        /// <summary>
+        /// Unsaved rows and deletions outlast leaving the app and coming back; a save that fails on
+        /// storage stays on the screen with them, still asking on leaving.
+        /// </summary>
+        [Theory]
+        [InlineData("WorkExperience", "action_add_work_experience id_company_name_ed id_delete_btn", "WorkExperience CompanyName")]
+        [InlineData("Project", "AddId id_project_name_ed id_delete_btn", "Project ProjectTitle")]
+        [InlineData("Education", "action_add_education courseDegreeEd educationDeleteBtn", "Education CourseDegree")]
+        [InlineData("Reference", "menuAdd fullNameEd referenceDeleteBtn", "Reference FullName")]
+        [InlineData("Skill", "menuAdd TitleEditText DeleteButton", "Entry Title")]
+        [InlineData("Language", "action_add TitleEditText DeleteButton", "Entry Title")]
+        [InlineData("Interest", "action_add TitleEditText DeleteButton", "Entry Title")]
+        [InlineData("Achievement", "AddItemMenuItem id_title_ed_achievement id_delete_btn_achievement", "Entry Title")]
+        public void UnsavedRowsOutlastLeavingTheAppAndAFailedSave(string screen, string ids, string column)
+        {
+            var (add, field, delete) = (ids.Split(' ')[0], ids.Split(' ')[1], ids.Split(' ')[2]);
+            TestSetup.FailOnFullDisk(column.Split(' ')[0], column.Split(' ')[1]);
+            var (phone, _) = Details("Kept" + screen);
+            using (phone)
+            {
+                var editor = screen + "Activity";
+                Ok(phone, $"tap Section{screen}Id", editor);
+                phone.Run("menu " + add);
+                phone.Run($"type {field} Stored");
+                Ok(phone, "menu home", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", "ProfileDetailActivity");
+
+                Ok(phone, $"tap Section{screen}Id", editor);
+                Ok(phone, $"tap {delete}", "YesNoDialogActivity");
+                Ok(phone, "tap hya_button_yes", editor);
+                phone.Run("menu " + add);
+                phone.Run($"type {field} Full disk");
+                Ok(phone, "recents", editor);
+                Assert.Contains($"#{field} \"Full disk\"", phone.Screen);
+                Assert.DoesNotContain("Stored", phone.Screen);
+                Ok(phone, "menu home", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", editor);
+                Assert.Contains($"#{field} \"Full disk\"", phone.Screen);
+
+                phone.Run($"type {field} New");
+                Ok(phone, "menu home", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", "ProfileDetailActivity");
+                Ok(phone, $"tap Section{screen}Id", editor);
+                Assert.Contains($"#{field} \"New\"", phone.Screen);
+                Assert.DoesNotContain("Stored", phone.Screen);
+            }
+        }
+
+        /// <summary>
+        /// A custom section: coming back to the app marks nothing changed, keeps unsaved entries, and a
+        /// save that fails on storage stays with them.
+        /// </summary>
+        [Fact]
+        public void CustomSectionOutlastsLeavingTheAppAndAFailedSave()
+        {
+            TestSetup.FailOnFullDisk("Entry", "Title");
+            var (phone, pid) = Details("CustomKept");
+            using (phone)
+            {
+                phone.Run("tap SectionOtherSectionId");
+                phone.Run("menu otherSectionActivityMenuItem3");
+                phone.Run("type other_section_name Volunteering");
+                Ok(phone, "tap other_section_dialog_yes_button", "OtherSectionActivity");
+                Ok(phone, "tap otherSectionLinearLayout", "OtherSectionItemActivity");
+                Ok(phone, "recents", "OtherSectionItemActivity");
+                Ok(phone, "back", "OtherSectionActivity");
+
+                Ok(phone, "tap otherSectionLinearLayout", "OtherSectionItemActivity");
+                phone.Run("menu all_add_new");
+                phone.Run("type titleEd Stored");
+                Ok(phone, "back", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", "OtherSectionActivity");
+                Ok(phone, "tap otherSectionLinearLayout", "OtherSectionItemActivity");
+                Ok(phone, "tap otherSectionItemDeleteBtn", "YesNoDialogActivity");
+                Ok(phone, "tap hya_button_yes", "OtherSectionItemActivity");
+                phone.Run("menu all_add_new");
+                phone.Run("type titleEd Full disk");
+                Ok(phone, "recents", "OtherSectionItemActivity");
+                Assert.Contains("#titleEd \"Full disk\"", phone.Screen);
+                Assert.DoesNotContain("Stored", phone.Screen);
+                Ok(phone, "back", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", "OtherSectionItemActivity");
+                Assert.Contains("#titleEd \"Full disk\"", phone.Screen);
+                phone.Run("type titleEd Red Cross");
+                Ok(phone, "back", "YesNoCancelDialogActivity");
+                Ok(phone, "tap button_yes", "OtherSectionActivity");
+                Assert.Equal(new[] { "Red Cross" }, Section(pid, "Volunteering").EntryList.Select(e => e.Title));
+            }
+        }
+
         [Fact]
         public void OtherSectionsCreateRenameFillAndDeleteCustomSections()
         {

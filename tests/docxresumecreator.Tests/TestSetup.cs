@@ -34,5 +34,15 @@ namespace docxresumecreator.Tests
             Assert.StartsWith("activity: MainActivity", phone.Screen);
             return phone;
         }
+
+        /// <summary>
+        /// From now on, writing text starting "Full disk" into the table's column fails, as on a full disk.
+        /// </summary>
+        public static void FailOnFullDisk(string table, string column)
+        {
+            docxresumecreator.Persistent.DatabaseRepository.CreateCommand(
+                $"CREATE TRIGGER IF NOT EXISTS full_{table}_{column} BEFORE INSERT ON {table} WHEN NEW.{column} LIKE 'Full disk%' " +
+                "BEGIN SELECT RAISE(ABORT, 'database or disk is full'); END").ExecuteNonQuery();
+        }
     }
 }

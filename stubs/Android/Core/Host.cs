@@ -651,6 +651,23 @@ namespace Android.StandIn
             }
         }
 
+        /// <summary>
+        /// The Home key, then the app picked again from the recent apps: what can be seen pauses and
+        /// stops, then starts and resumes.
+        /// </summary>
+        public static void Recents()
+        {
+            foreach (var activity in Visible())
+            {
+                if (activity.State == LifeState.Resumed)
+                {
+                    activity.Perform(LifeState.Paused);
+                }
+                activity.Perform(LifeState.Stopped);
+            }
+            Show();
+        }
+
         /// <summary>Presses positive, negative or neutral on the open dialog.</summary>
         public static bool Button(string which)
         {
