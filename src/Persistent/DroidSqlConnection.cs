@@ -14,8 +14,7 @@ namespace docxresumecreator.Persistent
         {
             var fileName = Path.Combine(Utils.StorageDir(), dbname);
             // The second argument stores DateTime values as ticks.
-            var conn = new SQLiteConnection(fileName, true);
-            return conn;
+            return new SQLiteConnection(fileName, true);
         }
     }
 }

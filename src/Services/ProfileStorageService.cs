@@ -44,8 +44,7 @@ namespace docxresumecreator.Services
                     JsonSerializer jsonSerializer = new JsonSerializer();
                     // Deserializing runs the ProfileModel constructor, so a file without a "Uuid"
                     // key gets a freshly generated Uuid.
-                    ProfileModel obj = jsonSerializer.Deserialize<ProfileModel>(jreader);
-                    return obj;
+                    return jsonSerializer.Deserialize<ProfileModel>(jreader);
                 }
             } catch(Exception ex)
             {
