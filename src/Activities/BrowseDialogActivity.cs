@@ -36,8 +36,7 @@ namespace docxresumecreator.Activities
 
             // The caller must pass a string-array resource id. The -1 default is not a valid
             // resource id.
-            var intent = Intent;
-            var browseArrayId = intent.GetIntExtra(Constant.BROWSE_ARRAY_ID, -1);
+            var browseArrayId = Intent.GetIntExtra(Constant.BROWSE_ARRAY_ID, -1);
             var array = Resources.GetStringArray(browseArrayId);
             var list = new List<string>(array);
             var adapter = new BrowseAdapter(this, list);

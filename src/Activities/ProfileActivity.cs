@@ -79,8 +79,7 @@ namespace docxresumecreator.Activities
             {
                 // The toolbar back arrow returns OK with an empty intent to the caller.
                 case Android.Resource.Id.Home:
-                    var photosIntent = new Intent();
-                    this.SetResult(Result.Ok, photosIntent);
+                    this.SetResult(Result.Ok, new Intent());
                     this.OnBackPressed();
                     return true;
 

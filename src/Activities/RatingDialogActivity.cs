@@ -25,7 +25,6 @@ namespace docxresumecreator.Activities
             // three buttons and always sets a result.
             SetFinishOnTouchOutside(false);
 
-            Intent mIntent = Intent;
             TextView titleTextView = FindViewById<TextView>(Android.Resource.Id.Title);
             // The platform dialog title view may be absent, so padding and the logo are added only
             // when it is found.
