@@ -239,8 +239,8 @@ namespace docxresumecreator.Activities
 
             else if (id == Resource.Id.nav_setting)
             {
-                Intent resumeActivity = new Intent(this, typeof(SettingActivity));
-                this.StartActivity(resumeActivity);
+                Intent settingActivity = new Intent(this, typeof(SettingActivity));
+                this.StartActivity(settingActivity);
             }
 
             else if (id == Resource.Id.nav_privacy_policy)
