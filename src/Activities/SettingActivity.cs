@@ -103,8 +103,8 @@ namespace docxresumecreator.Activities
             {
                 // The language dialog returns the flag drawable id of the chosen language; -1 or
                 // an unknown id leaves the locale unchanged.
-                int findFlagResourceFromActiveLanguage = data.GetIntExtra(Constant.LANGUAGE_FLAG_RESOUCE_ID, -1);               
-                switch (findFlagResourceFromActiveLanguage)
+                int flagResourceId = data.GetIntExtra(Constant.LANGUAGE_FLAG_RESOUCE_ID, -1);               
+                switch (flagResourceId)
                 {
                     case Resource.Drawable.english:
                         App.mLocaleManager.SetNewLocale(this, Constant.ENGLISH);
