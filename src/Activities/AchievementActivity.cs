@@ -201,7 +201,7 @@ namespace docxresumecreator.Activities
 
                 // Ok means save: delete the removed entries, write the section with its current
                 // entries, then carry out the deferred action.
-                if ((int)resultCode == (int)Result.Ok)
+                if (resultCode == Result.Ok)
                 {
                     var dialog = DialogService.CreateAlertDialog(this);
                     dialog.Show();
@@ -241,7 +241,7 @@ namespace docxresumecreator.Activities
             }
             if (requestCode == Constant.ACHIEVEMENT_ACTIVITY_DELETE_REQUEST_CODE)
             {
-                if ((int)resultCode == (int)Result.Ok)
+                if (resultCode == Result.Ok)
                 {
                     int position = intentIn.GetIntExtra(Constant.ACHIEVEMENT_DELETE_POSITION, -1);
                     // The removed entry is queued so its stored row is deleted on the next save;

@@ -119,7 +119,7 @@ namespace docxresumecreator.Activities
             mRequestCode = requestCode;
 
             // A result code of -1 is Result.Ok; a cancelled dialog leaves the list unchanged.
-            if (requestCode == Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE && ((int)resultCode) == -1)
+            if (requestCode == Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE && resultCode == Result.Ok)
             {
                 // Only the name and owning profile are set here; the entry is stored in the worker
                 // task below.
@@ -160,7 +160,7 @@ namespace docxresumecreator.Activities
                 });
             }
             // The -1 default means that when the result carries no id, -1 is passed to DeleteById.
-            if (Constant.OTHER_SECTION_ACTIVITY_DELETE_REQUEST_CODE == requestCode && ((int)resultCode) == -1)
+            if (Constant.OTHER_SECTION_ACTIVITY_DELETE_REQUEST_CODE == requestCode && resultCode == Result.Ok)
             {
                 AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
                 dialog.Show();

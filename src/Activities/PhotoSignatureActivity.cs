@@ -277,7 +277,7 @@ namespace docxresumecreator.Activities
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_ICON_ID, Resource.Drawable.ic_information);
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_TITLE_ID, Resource.String.confirm);
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_DESCRIPTION_ID, Resource.String.changes_saved_complete);
-                        yesNoCancelDialogIntent.PutExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, (int)Resource.Id.action_cover_letter);
+                        yesNoCancelDialogIntent.PutExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, Resource.Id.action_cover_letter);
                         StartActivityForResult(yesNoCancelDialogIntent, Constants.Constant.PHOTO_SIGNATURE_ACTIVITY_SAVE_REQUEST_CODE);
                     }
                     else
@@ -294,7 +294,7 @@ namespace docxresumecreator.Activities
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_ICON_ID, Resource.Drawable.ic_information);
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_TITLE_ID, Resource.String.confirm);
                         yesNoCancelDialogIntent.PutExtra(Constants.Constant.YES_NO_CANCEL_DESCRIPTION_ID, Resource.String.changes_saved_complete);
-                        yesNoCancelDialogIntent.PutExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, (int)Resource.Id.action_job_description);
+                        yesNoCancelDialogIntent.PutExtra(Constants.Constant.OPTION_ITEM_SELECTED_ID, Resource.Id.action_job_description);
                         StartActivityForResult(yesNoCancelDialogIntent, Constants.Constant.PHOTO_SIGNATURE_ACTIVITY_SAVE_REQUEST_CODE);
                     }
                     else
