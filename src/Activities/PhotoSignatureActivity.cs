@@ -144,9 +144,7 @@ namespace docxresumecreator.Activities
             string imageFileName = "JPEG_" + timeStamp + "_";
 
             Java.IO.File storageDir = GetExternalFilesDir(Android.OS.Environment.DirectoryPictures);
-            Java.IO.File image = Java.IO.File.CreateTempFile(imageFileName, ".jpg", storageDir);
-
-            return image;
+            return Java.IO.File.CreateTempFile(imageFileName, ".jpg", storageDir);
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace docxresumecreator.Utilities
             {
                 date = DateTime.Today;
             }
-            var dialog = new DatePickerDialog(Activity, OnDateSet, date.Year, date.Month - 1, date.Day);
-            return dialog;
+            return new DatePickerDialog(Activity, OnDateSet, date.Year, date.Month - 1, date.Day);
         }
 
         private void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs e)

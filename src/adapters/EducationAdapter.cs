@@ -33,12 +33,10 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.education_item, parent, false);
-            var vh = new EducationViewHolder(adapterView)
+            return new EducationViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

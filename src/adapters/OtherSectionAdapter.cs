@@ -29,12 +29,10 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.other_section, parent, false);
-            var vh = new OtherSectionViewHolder(adapterView)
+            return new OtherSectionViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

@@ -31,12 +31,10 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.other_section_item, parent, false);
-            var vh = new OtherSectionItemViewHolder(adapterView)
+            return new OtherSectionItemViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         /// <summary>

@@ -35,12 +35,10 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.reference_item, parent, false);
-            var vh = new ReferenceViewHolder(adapterView)
+            return new ReferenceViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         /// <summary>
