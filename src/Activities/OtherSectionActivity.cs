@@ -65,12 +65,12 @@ namespace docxresumecreator.Activities
 
         private void SetupRecyclerView()
         {
-            RecyclerView mRecyclerView = FindViewById<RecyclerView>(Resource.Id.other_section_rcv);
+            RecyclerView recyclerView = FindViewById<RecyclerView>(Resource.Id.other_section_rcv);
             mLinearLayoutManager = new LinearLayoutManager(this);
-            mRecyclerView.AddItemDecoration(new DividerItemDecoration(this, mLinearLayoutManager.Orientation));
-            mRecyclerView.SetLayoutManager(mLinearLayoutManager);
+            recyclerView.AddItemDecoration(new DividerItemDecoration(this, mLinearLayoutManager.Orientation));
+            recyclerView.SetLayoutManager(mLinearLayoutManager);
             mAdapter = new OtherSectionAdapter();
-            mRecyclerView.SetAdapter(mAdapter);
+            recyclerView.SetAdapter(mAdapter);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
@@ -89,9 +89,9 @@ namespace docxresumecreator.Activities
                 // Passes the same profile id on, so the next section screen edits the same
                 // profile.
                 case Resource.Id.otherSectionActivityMenuItem1:
-                    Intent projectSectionIntent = new Intent(this, typeof(ReferenceActivity));
-                    projectSectionIntent.PutExtra(Constant.PROFILE_ID, mProfileId);
-                    StartActivity(projectSectionIntent);
+                    Intent referenceIntent = new Intent(this, typeof(ReferenceActivity));
+                    referenceIntent.PutExtra(Constant.PROFILE_ID, mProfileId);
+                    StartActivity(referenceIntent);
                     return true;
                 case Resource.Id.otherSectionActivityMenuItem2:
                     Intent profileIntent = new Intent(this, typeof(ProfileDetailActivity));

@@ -67,13 +67,13 @@ namespace docxresumecreator.Activities
                         profileModel.SignatureImage = Utils.ConvertBitmapToBase64String(mSignaturePadView.GetImage(true));
                         mViewModel.InsertOrReplace(profileModel);
 
-                    }).ContinueWith((profileRtn) =>
+                    }).ContinueWith((t) =>
                     {
                         // Ok is returned only if the database work did not fault; otherwise the
                         // dialog stays open with the drawing.
                         RunOnUiThread(() =>
                         {
-                            if (!profileRtn.IsFaulted)
+                            if (!t.IsFaulted)
                             {
                                 SetResult(Result.Ok, return_intent);
 

@@ -141,12 +141,12 @@ namespace docxresumecreator.Activities
                     }
                     return true;
                 case Resource.Id.menuAdd:
-                    var mEntryModel = new EntryModel();
+                    var entryModel = new EntryModel();
                     // New entries are tied to the section id; a newly created section that has not
                     // been saved yet still has its default id here.
-                    mEntryModel.SectionId = mSectionModel.Id;
+                    entryModel.SectionId = mSectionModel.Id;
                     mAdapter.IsDataChange = true;
-                    mAdapter.mList.Add(mEntryModel);
+                    mAdapter.mList.Add(entryModel);
                     mAdapter.NotifyDataSetChanged();
                     mLinearLayoutManager.ScrollToPosition(mAdapter.mList.Count - 1);
                     return true;
