@@ -65,12 +65,12 @@ namespace docxresumecreator.Activities
 
         private void SetupRecyclerView()
         {
-            RecyclerView mRecyclerView = FindViewById<RecyclerView>(Resource.Id.other_section_rcv);
+            RecyclerView recyclerView = FindViewById<RecyclerView>(Resource.Id.other_section_rcv);
             mLinearLayoutManager = new LinearLayoutManager(this);
-            mRecyclerView.AddItemDecoration(new DividerItemDecoration(this, mLinearLayoutManager.Orientation));
-            mRecyclerView.SetLayoutManager(mLinearLayoutManager);
+            recyclerView.AddItemDecoration(new DividerItemDecoration(this, mLinearLayoutManager.Orientation));
+            recyclerView.SetLayoutManager(mLinearLayoutManager);
             mAdapter = new OtherSectionAdapter();
-            mRecyclerView.SetAdapter(mAdapter);
+            recyclerView.SetAdapter(mAdapter);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
@@ -89,9 +89,9 @@ namespace docxresumecreator.Activities
                 // Passes the same profile id on, so the next section screen edits the same
                 // profile.
                 case Resource.Id.otherSectionActivityMenuItem1:
-                    Intent projectSectionIntent = new Intent(this, typeof(ReferenceActivity));
-                    projectSectionIntent.PutExtra(Constant.PROFILE_ID, mProfileId);
-                    StartActivity(projectSectionIntent);
+                    Intent referenceIntent = new Intent(this, typeof(ReferenceActivity));
+                    referenceIntent.PutExtra(Constant.PROFILE_ID, mProfileId);
+                    StartActivity(referenceIntent);
                     return true;
                 case Resource.Id.otherSectionActivityMenuItem2:
                     Intent profileIntent = new Intent(this, typeof(ProfileDetailActivity));
@@ -119,7 +119,7 @@ namespace docxresumecreator.Activities
             mRequestCode = requestCode;
 
             // A result code of -1 is Result.Ok; a cancelled dialog leaves the list unchanged.
-            if (requestCode == Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE && ((int)resultCode) == -1)
+            if (requestCode == Constant.OTHER_SECTION_ACTIVITY_CREATION_REQUEST_CODE && resultCode == Result.Ok)
             {
                 // Only the name and owning profile are set here; the entry is stored in the worker
                 // task below.
@@ -160,7 +160,7 @@ namespace docxresumecreator.Activities
                 });
             }
             // The -1 default means that when the result carries no id, -1 is passed to DeleteById.
-            if (Constant.OTHER_SECTION_ACTIVITY_DELETE_REQUEST_CODE == requestCode && ((int)resultCode) == -1)
+            if (Constant.OTHER_SECTION_ACTIVITY_DELETE_REQUEST_CODE == requestCode && resultCode == Result.Ok)
             {
                 AndroidX.AppCompat.App.AlertDialog dialog = DialogService.CreateAlertDialog(this);
                 dialog.Show();
