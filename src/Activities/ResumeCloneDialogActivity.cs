@@ -132,7 +132,7 @@ namespace docxresumecreator.Activities
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && grantResults.Length != 0 && ((int)grantResults[0]) == 0)
+            if (requestCode == Constant.EXTERNAL_STORAGE_PERMISSION_ACTIVITY_REQUEST_CODE && grantResults.Length != 0 && grantResults[0] == Permission.Granted)
             {
                 mExternalStoragePermission = true;
             }
