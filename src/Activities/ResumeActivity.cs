@@ -129,7 +129,7 @@ namespace docxresumecreator.Activities
 
         private void SetSortBy(int which)
         {
-            // Commit writes synchronously, so the GetSoftBy call that follows in DialogClick reads
+            // Commit writes synchronously, so the GetSortBy call that follows in DialogClick reads
             // the new value.
             ISharedPreferences pres = GetSharedPreferences(Constant.SHARED_PREFERENCE, 0);
             ISharedPreferencesEditor editor = pres.Edit();
@@ -137,7 +137,7 @@ namespace docxresumecreator.Activities
             editor.Commit();
         }
 
-        private int GetSoftBy()
+        private int GetSortBy()
         {
             ISharedPreferences pres = GetSharedPreferences(Constant.SHARED_PREFERENCE, 0);
             // Returns -1 when the user has never chosen a sort; QueryAllResumes must accept that
@@ -154,7 +154,7 @@ namespace docxresumecreator.Activities
             // back on the UI thread.
             Task.Run(() =>
             {
-                return mViewModel.QueryAllResumes(GetSoftBy());
+                return mViewModel.QueryAllResumes(GetSortBy());
             }).ContinueWith(list =>
             {
                 RunOnUiThread(() =>
@@ -185,7 +185,7 @@ namespace docxresumecreator.Activities
                     // Delete, clone and rename each run before the requery in the same task, so
                     // the refreshed list already reflects the change.
                     mViewModel.Delete(intentIn.GetStringExtra(Constant.RESUME_NAME_DELETE));
-                    return mViewModel.QueryAllResumes(GetSoftBy());
+                    return mViewModel.QueryAllResumes(GetSortBy());
                 }).ContinueWith(list =>
                 {
                     RunOnUiThread(() =>
@@ -207,7 +207,7 @@ namespace docxresumecreator.Activities
                 Task.Run(() =>
                 {
                     mViewModel.Clone(intentIn.GetStringExtra(Constant.CLONE_RESUME_NAME), intentIn.GetStringExtra(Constant.NEW_CLONE_RESUME_NAME));
-                    return mViewModel.QueryAllResumes(GetSoftBy());
+                    return mViewModel.QueryAllResumes(GetSortBy());
                 }).ContinueWith(list =>
                 {
                     RunOnUiThread(() =>
@@ -229,7 +229,7 @@ namespace docxresumecreator.Activities
                 Task.Run(() =>
                 {
                     mViewModel.Rename(intentIn.GetStringExtra(Constant.OLD_RENAME_RESUME_NAME), intentIn.GetStringExtra(Constant.NEW_RENAME_RESUME_NAME));
-                    return mViewModel.QueryAllResumes(GetSoftBy());
+                    return mViewModel.QueryAllResumes(GetSortBy());
                 }).ContinueWith(list =>
                 {
                     RunOnUiThread(() =>
@@ -272,7 +272,7 @@ namespace docxresumecreator.Activities
                     dialog.Show();
                     Task.Run(() =>
                     {
-                        return mViewModel.QueryAllResumes(GetSoftBy());
+                        return mViewModel.QueryAllResumes(GetSortBy());
                     }).ContinueWith(list =>
                     {
                         RunOnUiThread(() =>
