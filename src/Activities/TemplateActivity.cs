@@ -153,14 +153,14 @@ namespace docxresumecreator.Activities
                 Task.Run(() =>
                 {
                     var toProfileModel = mProfileViewModel.GetWithChildren(mProfileId, true);
-                    IDictionary<Enums.SectionTitle, SectionDisplayModel> mTemplateCustom2 = new Dictionary<Enums.SectionTitle, SectionDisplayModel>();
+                    IDictionary<Enums.SectionTitle, SectionDisplayModel> sectionTitleDict = new Dictionary<Enums.SectionTitle, SectionDisplayModel>();
 
                     // Add throws on a duplicate Title, so the custom section list must hold each
                     // section title at most once; a null list, meaning no TEMPLATE_CUSTOM extra
                     // was passed, also makes this loop throw inside the task.
                     foreach (var section in mTemplateCustom)
                     {
-                        mTemplateCustom2.Add(section.Title, section);
+                        sectionTitleDict.Add(section.Title, section);
                     }
 
                     var sources = new MemoryStream();
@@ -171,7 +171,7 @@ namespace docxresumecreator.Activities
                         template.CopyTo(sources);
                     }
 
-                    mDocxGenerationService.GenerateDocxResume(sources, toProfileModel, mTemplateCustom2, GetResumeText(), mTemplateName, this);
+                    mDocxGenerationService.GenerateDocxResume(sources, toProfileModel, sectionTitleDict, GetResumeText(), mTemplateName, this);
 
                     // The generator leaves the position somewhere inside the stream; rewinding is
                     // needed or CopyTo would write only the tail, or nothing.
