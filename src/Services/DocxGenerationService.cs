@@ -25,7 +25,7 @@ namespace docxresumecreator.Services
         /// Entry point for the résumé. The text table and template name are kept in fields because
         /// the fill helpers and the icon lookups read them later in the same call.
         /// </summary>
-        public void GenerateDocxResume(Stream resumeName, ProfileModel profile, IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, 
+        public void GenerateDocxResume(Stream resumeStream, ProfileModel profile, IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, 
             IDictionary<ResumeText, string> resumeText, string templateResumeName, Context context)
         {
             // Required variables to construct the document based on template doc
@@ -33,17 +33,17 @@ namespace docxresumecreator.Services
             _templateResumeName = templateResumeName;
 
             // Construct the resume
-            GenerateResume(resumeName, profile, sectionTitleDict, context);
+            GenerateResume(resumeStream, profile, sectionTitleDict, context);
         }
 
         /// <summary>
         /// Creates the actual document and fills it with data
         /// </summary>
-        /// <param name="resumeName">Template document stream</param>
+        /// <param name="resumeStream">Template document stream</param>
         /// <param name="profile">Profile containing all the information</param>
         /// <param name="sectionTitleDict">Section titles</param>
         /// <param name="context">Android context</param>
-        private void GenerateResume(Stream resumeName, ProfileModel profile, 
+        private void GenerateResume(Stream resumeStream, ProfileModel profile, 
             IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, Context context)
         {
             // List of existed section Titles to get the custom sections
@@ -57,7 +57,7 @@ namespace docxresumecreator.Services
 
             // The template stream is opened for editing, so every change is written back into the
             // caller's stream when the document is saved.
-            using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(resumeName, true))
+            using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(resumeStream, true))
             {
                 // Kept in a field so RemoveSectionTitle and ListOutElementsToBeChecked can reach
                 // the same document tree.
