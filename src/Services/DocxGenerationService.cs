@@ -7,6 +7,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml.Packaging;
 using docxresumecreator.Persistent.Entities;
 using docxresumecreator.Enums;
+using docxresumecreator.Constants;
 using docxresumecreator.Data;
 using docxresumecreator.Models;
 using DocumentFormat.OpenXml.Office.Word;
@@ -111,7 +112,7 @@ namespace docxresumecreator.Services
                             // chosen template.
                             if (!sectionTitleDict[SectionTitle.WorkExpTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId5"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.WorkExpImageId));
                             }
                             else
                             {
@@ -134,7 +135,7 @@ namespace docxresumecreator.Services
                         case "ProjectTitle":
                             if (!sectionTitleDict[SectionTitle.ProjectTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId6"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProjectImageId));
                             }
                             else
                             {
@@ -162,7 +163,7 @@ namespace docxresumecreator.Services
                         case "SkillTitle":
                             if (!sectionTitleDict[SectionTitle.SkillTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId7"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SkillImageId));
                             }
                             else
                             {
@@ -196,7 +197,7 @@ namespace docxresumecreator.Services
                         case "LanguageTitle":
                             if (!sectionTitleDict[SectionTitle.LanguageTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId8"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.LanguageImageId));
                             }
                             else
                             {
@@ -224,7 +225,7 @@ namespace docxresumecreator.Services
                         case "InterestTitle":
                             if (!sectionTitleDict[SectionTitle.InterestTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId9"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.InterestImageId));
                             }
                             else
                             {
@@ -252,7 +253,7 @@ namespace docxresumecreator.Services
                         case "AchievementTitle":
                             if (!sectionTitleDict[SectionTitle.AchievementTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId10"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.AchievementImageId));
                             }
                             else
                             {
@@ -280,7 +281,7 @@ namespace docxresumecreator.Services
                         case "ReferenceTitle":
                             if (!sectionTitleDict[SectionTitle.ReferenceTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId11"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ReferenceImageId));
                             }
                             else
                             {
@@ -300,7 +301,7 @@ namespace docxresumecreator.Services
                         case "DeclarationTitle":
                             if (!sectionTitleDict[SectionTitle.DeclarationTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId12"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.DeclarationImageId));
                             }
                             else
                             {
@@ -320,7 +321,7 @@ namespace docxresumecreator.Services
                         case "CustomSectionTitle":
                             if (!sectionTitleDict[SectionTitle.CustomSectionTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId13"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.CustomSectionImageId));
                             }
                             else
                             {
@@ -351,9 +352,9 @@ namespace docxresumecreator.Services
                 try
                 {
                     // Add profile image
-                    if (!string.IsNullOrEmpty(profile.ProfileImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"))))
+                    if (!string.IsNullOrEmpty(profile.ProfileImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProfileImageId))))
                     {
-                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"));
+                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProfileImageId));
                         // The profile stores images as base64 text. A profile without an image
                         // keeps the template image; a malformed value throws here, before the part
                         // is touched, and the catch below leaves the template image in place.
@@ -367,9 +368,9 @@ namespace docxresumecreator.Services
                     }
 
                     // Add signature image
-                    if (!string.IsNullOrEmpty(profile.SignatureImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"))))
+                    if (!string.IsNullOrEmpty(profile.SignatureImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SignatureImageId))))
                     {
-                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"));
+                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SignatureImageId));
                         byte[] image = Convert.FromBase64String(profile.SignatureImage);
                         BinaryWriter writer = new BinaryWriter(imagePart.GetStream(FileMode.Create));
                         writer.Write(image);
