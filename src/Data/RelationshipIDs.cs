@@ -15,7 +15,7 @@ namespace docxresumecreator.Data
         /// Built lazily on first lookup and never rebuilt; the static field has no locking, so two
         /// first calls on different threads may each build it, which only costs a duplicate table.
         /// </summary>
-        private static IDictionary<string, IDictionary<string, string>> _repositoryIDs;
+        private static IDictionary<string, IDictionary<string, string>> _relationshipIDs;
 
         /// <summary>
         /// Returns the template's real relationship id for a placeholder id, e.g. ("Modern
@@ -28,7 +28,7 @@ namespace docxresumecreator.Data
 
             // Initialization happens here instead of in a static constructor, so the table is only
             // allocated when a resume is actually generated.
-            if(_repositoryIDs == null)
+            if(_relationshipIDs == null)
             {
                 Initilize();
             }
@@ -38,7 +38,7 @@ namespace docxresumecreator.Data
                 // A missing outer or inner key throws KeyNotFoundException; it is swallowed below
                 // and the empty default is returned. Templates such as "Simple brown.docx" have no
                 // entry and always take this path.
-                relationshipID = _repositoryIDs[resumeTemplateName][partId];
+                relationshipID = _relationshipIDs[resumeTemplateName][partId];
             }
             catch(Exception e)
             {
@@ -56,7 +56,7 @@ namespace docxresumecreator.Data
             // Reference, declaration and custom section are rotated (rId11 to rId12, rId12 to
             // rId13, rId13 to rId11), so these values must follow the template's own relationship
             // numbering.
-            _repositoryIDs = new Dictionary<string, IDictionary<string, string>>
+            _relationshipIDs = new Dictionary<string, IDictionary<string, string>>
             {
                 {"Professional yellow.docx", new Dictionary<string, string>
                                         {
