@@ -42,7 +42,7 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.template_item, parent, false);
-            var vh = new ProfileViewHolder(adapterView)
+            var vh = new TemplateViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
@@ -52,7 +52,7 @@ namespace docxresumecreator.adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            ProfileViewHolder castHolder = holder as ProfileViewHolder;
+            TemplateViewHolder castHolder = holder as TemplateViewHolder;
             castHolder.mTemplateName.Text = mList[position].VirtualTempatePdfName;
 
             // Outside scenario mode the button is Gone rather than Invisible, so it takes no room
@@ -86,13 +86,13 @@ namespace docxresumecreator.adapters
             };
         }
 
-        private class ProfileViewHolder : RecyclerView.ViewHolder
+        private class TemplateViewHolder : RecyclerView.ViewHolder
         {
             public TextView mTemplateName;
             public Button mSelectBtn;
             public LinearLayout mLinearLayout;
 
-            public ProfileViewHolder(View itemView) : base(itemView)
+            public TemplateViewHolder(View itemView) : base(itemView)
             {
                 mTemplateName = itemView.FindViewById<TextView>(Resource.Id.templateName);
                 mLinearLayout = itemView.FindViewById<LinearLayout>(Resource.Id.templateLinearLayout);
