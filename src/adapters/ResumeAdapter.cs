@@ -136,12 +136,12 @@ namespace docxresumecreator.adapters
         /// True if the package is installed. GetPackageInfo throws NameNotFoundException for a
         /// missing package; that is the only exception caught.
         /// </summary>
-        private bool AppInstalledOrNot(string uri)
+        private bool AppInstalledOrNot(string packageName)
         {
             PackageManager pm = mParent.Context.PackageManager;
             try
             {
-                pm.GetPackageInfo(uri, PackageInfoFlags.Activities);
+                pm.GetPackageInfo(packageName, PackageInfoFlags.Activities);
                 return true;
             }
             catch (PackageManager.NameNotFoundException)
