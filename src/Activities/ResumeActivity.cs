@@ -101,8 +101,7 @@ namespace docxresumecreator.Activities
         }
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int itemId = item.ItemId;
-            switch (itemId)
+            switch (item.ItemId)
             {
                 case Android.Resource.Id.Home:
                     Intent mIntent = new Intent();

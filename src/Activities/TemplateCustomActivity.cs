@@ -78,8 +78,7 @@ namespace docxresumecreator.Activities
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             Intent mIntent;
-            int itemId = item.ItemId;
-            switch (itemId)
+            switch (item.ItemId)
             {
                 case Android.Resource.Id.Home:
                     mIntent = new Intent();

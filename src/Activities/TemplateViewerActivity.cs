@@ -47,12 +47,9 @@ namespace docxresumecreator.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            Intent mIntent;
-            int itemId = item.ItemId;
-            switch (itemId)
+            switch (item.ItemId)
             {
                 case Android.Resource.Id.Home:
-                    mIntent = new Intent();
                     // Unlike the other screens, no result is set, so the caller receives Canceled.
                     base.OnBackPressed();
                     return true;

@@ -42,12 +42,10 @@ namespace docxresumecreator.adapters
         {
             mParent = parent;
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.template_item, parent, false);
-            var vh = new TemplateViewHolder(adapterView)
+            return new TemplateViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

@@ -26,12 +26,10 @@ namespace docxresumecreator.adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var adapterView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.template_custom_item, parent, false);
-            var vh = new TemplateCustomViewHolder(adapterView)
+            return new TemplateCustomViewHolder(adapterView)
             {
                 IsRecyclable = false
             };
-
-            return vh;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
