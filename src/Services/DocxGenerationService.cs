@@ -7,6 +7,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml.Packaging;
 using docxresumecreator.Persistent.Entities;
 using docxresumecreator.Enums;
+using docxresumecreator.Constants;
 using docxresumecreator.Data;
 using docxresumecreator.Models;
 using DocumentFormat.OpenXml.Office.Word;
@@ -25,7 +26,7 @@ namespace docxresumecreator.Services
         /// Entry point for the résumé. The text table and template name are kept in fields because
         /// the fill helpers and the icon lookups read them later in the same call.
         /// </summary>
-        public void GenerateDocxResume(Stream resumeName, ProfileModel profile, IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, 
+        public void GenerateDocxResume(Stream resumeStream, ProfileModel profile, IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, 
             IDictionary<ResumeText, string> resumeText, string templateResumeName, Context context)
         {
             // Required variables to construct the document based on template doc
@@ -33,17 +34,17 @@ namespace docxresumecreator.Services
             _templateResumeName = templateResumeName;
 
             // Construct the resume
-            GenerateResume(resumeName, profile, sectionTitleDict, context);
+            GenerateResume(resumeStream, profile, sectionTitleDict, context);
         }
 
         /// <summary>
         /// Creates the actual document and fills it with data
         /// </summary>
-        /// <param name="resumeName">Template document stream</param>
+        /// <param name="resumeStream">Template document stream</param>
         /// <param name="profile">Profile containing all the information</param>
         /// <param name="sectionTitleDict">Section titles</param>
         /// <param name="context">Android context</param>
-        private void GenerateResume(Stream resumeName, ProfileModel profile, 
+        private void GenerateResume(Stream resumeStream, ProfileModel profile, 
             IDictionary<SectionTitle, SectionDisplayModel> sectionTitleDict, Context context)
         {
             // List of existed section Titles to get the custom sections
@@ -57,7 +58,7 @@ namespace docxresumecreator.Services
 
             // The template stream is opened for editing, so every change is written back into the
             // caller's stream when the document is saved.
-            using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(resumeName, true))
+            using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(resumeStream, true))
             {
                 // Kept in a field so RemoveSectionTitle and ListOutElementsToBeChecked can reach
                 // the same document tree.
@@ -111,7 +112,7 @@ namespace docxresumecreator.Services
                             // chosen template.
                             if (!sectionTitleDict[SectionTitle.WorkExpTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId5"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.WorkExpImageId));
                             }
                             else
                             {
@@ -134,7 +135,7 @@ namespace docxresumecreator.Services
                         case "ProjectTitle":
                             if (!sectionTitleDict[SectionTitle.ProjectTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId6"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProjectImageId));
                             }
                             else
                             {
@@ -162,7 +163,7 @@ namespace docxresumecreator.Services
                         case "SkillTitle":
                             if (!sectionTitleDict[SectionTitle.SkillTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId7"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SkillImageId));
                             }
                             else
                             {
@@ -196,7 +197,7 @@ namespace docxresumecreator.Services
                         case "LanguageTitle":
                             if (!sectionTitleDict[SectionTitle.LanguageTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId8"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.LanguageImageId));
                             }
                             else
                             {
@@ -224,7 +225,7 @@ namespace docxresumecreator.Services
                         case "InterestTitle":
                             if (!sectionTitleDict[SectionTitle.InterestTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId9"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.InterestImageId));
                             }
                             else
                             {
@@ -252,7 +253,7 @@ namespace docxresumecreator.Services
                         case "AchievementTitle":
                             if (!sectionTitleDict[SectionTitle.AchievementTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId10"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.AchievementImageId));
                             }
                             else
                             {
@@ -280,7 +281,7 @@ namespace docxresumecreator.Services
                         case "ReferenceTitle":
                             if (!sectionTitleDict[SectionTitle.ReferenceTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId11"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ReferenceImageId));
                             }
                             else
                             {
@@ -300,7 +301,7 @@ namespace docxresumecreator.Services
                         case "DeclarationTitle":
                             if (!sectionTitleDict[SectionTitle.DeclarationTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId12"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.DeclarationImageId));
                             }
                             else
                             {
@@ -320,7 +321,7 @@ namespace docxresumecreator.Services
                         case "CustomSectionTitle":
                             if (!sectionTitleDict[SectionTitle.CustomSectionTitle].IsVisible)
                             {
-                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId13"));
+                                RemoveSectionTitle(sdt, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.CustomSectionImageId));
                             }
                             else
                             {
@@ -351,9 +352,9 @@ namespace docxresumecreator.Services
                 try
                 {
                     // Add profile image
-                    if (!string.IsNullOrEmpty(profile.ProfileImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"))))
+                    if (!string.IsNullOrEmpty(profile.ProfileImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProfileImageId))))
                     {
-                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1001"));
+                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.ProfileImageId));
                         // The profile stores images as base64 text. A profile without an image
                         // keeps the template image; a malformed value throws here, before the part
                         // is touched, and the catch below leaves the template image in place.
@@ -367,9 +368,9 @@ namespace docxresumecreator.Services
                     }
 
                     // Add signature image
-                    if (!string.IsNullOrEmpty(profile.SignatureImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"))))
+                    if (!string.IsNullOrEmpty(profile.SignatureImage) && wordDocument.MainDocumentPart.Parts.Any(p => string.Equals(p.RelationshipId, RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SignatureImageId))))
                     {
-                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, "rId1002"));
+                        ImagePart imagePart = (ImagePart)wordDocument.MainDocumentPart.GetPartById(RelationshipIDs.GetRelationshipID(_templateResumeName, DocxTagConstants.SignatureImageId));
                         byte[] image = Convert.FromBase64String(profile.SignatureImage);
                         BinaryWriter writer = new BinaryWriter(imagePart.GetStream(FileMode.Create));
                         writer.Write(image);
